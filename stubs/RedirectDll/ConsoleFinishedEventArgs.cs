@@ -1,0 +1,24 @@
+// Stand-in for the RedirectDll library: the result of running a whole command list.
+using System;
+
+namespace RedirectDll
+{
+    public class ConsoleFinishedEventArgs : EventArgs
+    {
+        /// <summary>
+        /// 每个非IgnoreErr的命令都返回0时为true
+        /// </summary>
+        public bool Success { get; private set; }
+
+        /// <summary>
+        /// 最后运行的命令的返回值
+        /// </summary>
+        public int ExitCode { get; private set; }
+
+        public ConsoleFinishedEventArgs(bool success, int exitCode)
+        {
+            Success = success;
+            ExitCode = exitCode;
+        }
+    }
+}
