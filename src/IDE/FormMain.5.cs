@@ -387,7 +387,7 @@ namespace IDE
                         path = Path.ChangeExtension(path, Project.PRJ_EXT);
                         ProjectFile projectFile = new ProjectFile();
                         projectFile.OpenRenvitiaFile(oldProjectPath);
-                        projectFile.RenvitiaFileFolder.FolderPath = Path.GetDirectoryName(path);
+                        projectFile.HsprjFileFolder.FolderPath = Path.GetDirectoryName(path);
                         projectFile.ProjectPath = path;
                         projectFile.SaveFile();
                         MessageBox.Show("选择该项目类型之后必须重新配置config选项");
