@@ -544,7 +544,7 @@ namespace IDE.Src
                             xsfr.WriteAddr = item.WriteAddr;
                             xsfr.ValueAddr = item.ValueAddr;
 
-                            xsfr.ValueVisable = item.ValueVisable;
+                            xsfr.AddrVisable = item.AddrVisable;
                             
                             xsfr.Bank = item.Bank;
 
@@ -794,7 +794,7 @@ namespace IDE.Src
                                         int.TryParse(str, out i);
                                         simulatorInfo.ConfigItemId = i;
 
-                                        attr = xn.Attributes["firmeware-id"];
+                                        attr = xsimu.Attributes["firmeware-id"];
                                         if (attr != null)
                                         {
                                             str = attr.Value;

@@ -291,7 +291,7 @@ namespace IDE.Src
             int ver = Convert.ToInt32(str[0],10);
             UInt32 startAddr = Convert.ToUInt32(str[1], 16);
             UInt32 version = Convert.ToUInt32(verString, 16);
-            return new Tuple<string, int, UInt32, UInt32, byte[]>(filename, ver, startAddr, version, code);
+            return new Tuple<string, int, UInt32, UInt32, byte[]>(filename, (int)version, (UInt32)ver, startAddr, code);
         }
     }
 }
