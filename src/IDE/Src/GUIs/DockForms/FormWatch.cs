@@ -1,0 +1,253 @@
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.Windows.Forms;
+
+namespace IDE.Src.GUIs.DockForms
+{
+    /// <summary>
+    /// Watch窗口：用户输入要观察的地址（十六进制），调试时显示当前值，改写值即写入芯片
+    /// </summary>
+    public class FormWatch : Form
+    {
+        #region 成员
+        private AbstractDebuger _debuger;
+        private DataGridView gridWatch;
+        /// <summary>
+        /// 开始编辑时单元的文字，结束编辑时没有改变就不写入
+        /// </summary>
+        private string _editStartText;
+        private DataGridViewTextBoxColumn columnAddr;
+        private DataGridViewTextBoxColumn columnValue;
+        private DataGridViewTextBoxColumn columnDec;
+        #endregion
+
+        #region 构造函数
+        public FormWatch(FormMain f, string title)
+        {
+            InitializeComponent();
+            this.Text = title;
+        }
+
+        private void InitializeComponent()
+        {
+            this.gridWatch = new DataGridView();
+            this.columnAddr = new DataGridViewTextBoxColumn();
+            this.columnValue = new DataGridViewTextBoxColumn();
+            this.columnDec = new DataGridViewTextBoxColumn();
+            ((System.ComponentModel.ISupportInitialize)(this.gridWatch)).BeginInit();
+            this.SuspendLayout();
+
+            this.columnAddr.HeaderText = "地址(Hex)";
+            this.columnAddr.Width = 90;
+            this.columnValue.HeaderText = "值(Hex)";
+            this.columnValue.Width = 70;
+            this.columnDec.HeaderText = "值(Dec)";
+            this.columnDec.ReadOnly = true;
+            this.columnDec.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+
+            this.gridWatch.Columns.AddRange(new DataGridViewColumn[] { this.columnAddr, this.columnValue, this.columnDec });
+            this.gridWatch.Dock = DockStyle.Fill;
+            //最后一行用来输入新的地址，Delete键删除选中的行
+            this.gridWatch.AllowUserToAddRows = true;
+            this.gridWatch.AllowUserToDeleteRows = true;
+            this.gridWatch.AllowUserToResizeRows = false;
+            this.gridWatch.RowHeadersWidth = 24;
+            this.gridWatch.SelectionMode = DataGridViewSelectionMode.CellSelect;
+            this.gridWatch.BackgroundColor = SystemColors.Window;
+            this.gridWatch.Font = new Font(FontFamily.GenericMonospace, 9F);
+            this.gridWatch.CellBeginEdit += new DataGridViewCellCancelEventHandler(gridWatch_CellBeginEdit);
+            this.gridWatch.CellEndEdit += new DataGridViewCellEventHandler(gridWatch_CellEndEdit);
+            this.gridWatch.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(gridWatch_EditingControlShowing);
+
+            this.ClientSize = new Size(400, 200);
+            this.Controls.Add(this.gridWatch);
+            this.ShowInTaskbar = false;
+            this.VisibleChanged += new EventHandler(FormWatch_VisibleChanged);
+            ((System.ComponentModel.ISupportInitialize)(this.gridWatch)).EndInit();
+            this.ResumeLayout(false);
+        }
+        #endregion
+
+        #region 公共方法
+        /// <summary>
+        /// 新的调试器：在调试器读回数值后刷新
+        /// </summary>
+        public void OnNewDebuger(AbstractDebuger d)
+        {
+            if (_debuger != null)
+            {
+                _debuger.OnUpdateValue -= new EventHandler<EventArgs>(Debuger_OnUpdateValue);
+            }
+            _debuger = d;
+            if (_debuger != null)
+            {
+                _debuger.OnUpdateValue += new EventHandler<EventArgs>(Debuger_OnUpdateValue);
+            }
+            UpdateValues();
+        }
+        #endregion
+
+        #region 私有方法
+        /// <summary>
+        /// 刷新每个有效地址的值
+        /// </summary>
+        private void UpdateValues()
+        {
+            foreach (DataGridViewRow row in gridWatch.Rows)
+            {
+                if (!row.IsNewRow && !(gridWatch.IsCurrentCellInEditMode && gridWatch.CurrentCell.RowIndex == row.Index))
+                {
+                    UpdateRow(row);
+                }
+            }
+        }
+
+        private void UpdateRow(DataGridViewRow row)
+        {
+            string hex = "";
+            string dec = "";
+            int addr;
+            if (!TryParseHex(Convert.ToString(row.Cells[columnAddr.Index].Value), out addr))
+            {
+                hex = "地址无效";
+            }
+            else if (_debuger != null && _debuger.RamReader != null)
+            {
+                byte[] data = _debuger.RamReader.Data;
+                if (addr < data.Length)
+                {
+                    hex = data[addr].ToString("X2");
+                    dec = data[addr].ToString();
+                }
+                else
+                {
+                    hex = "地址无效";
+                }
+            }
+            if (!hex.Equals(row.Cells[columnValue.Index].Value))
+            {
+                row.Cells[columnValue.Index].Value = hex;
+            }
+            if (!dec.Equals(row.Cells[columnDec.Index].Value))
+            {
+                row.Cells[columnDec.Index].Value = dec;
+            }
+        }
+
+        /// <summary>
+        /// 解析十六进制数（可带0x前缀或h后缀）
+        /// </summary>
+        private static bool TryParseHex(string s, out int value)
+        {
+            value = 0;
+            if (s == null)
+            {
+                return false;
+            }
+            s = s.Trim();
+            if (s.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+            {
+                s = s.Substring(2);
+            }
+            else if (s.EndsWith("h", StringComparison.OrdinalIgnoreCase))
+            {
+                s = s.Substring(0, s.Length - 1);
+            }
+            return int.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value) && value >= 0;
+        }
+        #endregion
+
+        #region 事件处理
+        private void Debuger_OnUpdateValue(object sender, EventArgs e)
+        {
+            if (!IsHandleCreated)
+            {
+                return;
+            }
+            if (InvokeRequired)
+            {
+                BeginInvoke(new MethodInvoker(UpdateValues));
+                return;
+            }
+            UpdateValues();
+        }
+
+        private void FormWatch_VisibleChanged(object sender, EventArgs e)
+        {
+            if (Visible)
+            {
+                UpdateValues();
+            }
+        }
+
+        private void gridWatch_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
+        {
+            _editStartText = Convert.ToString(gridWatch.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
+        }
+
+        private void gridWatch_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            e.Control.KeyDown -= new KeyEventHandler(EditingControl_KeyDown);
+            e.Control.KeyDown += new KeyEventHandler(EditingControl_KeyDown);
+        }
+
+        /// <summary>
+        /// 回车结束编辑（Mono下编辑框不把回车交给表格）
+        /// </summary>
+        private void EditingControl_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter)
+            {
+                gridWatch.EndEdit();
+                e.Handled = true;
+            }
+        }
+
+        /// <summary>
+        /// 输入了地址：规范显示并刷新值；改写了值：调试中写入芯片
+        /// </summary>
+        private void gridWatch_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex < 0 || gridWatch.Rows[e.RowIndex].IsNewRow)
+            {
+                return;
+            }
+            DataGridViewRow row = gridWatch.Rows[e.RowIndex];
+            int addr;
+            bool addrValid = TryParseHex(Convert.ToString(row.Cells[columnAddr.Index].Value), out addr);
+            if (e.ColumnIndex == columnAddr.Index)
+            {
+                if (addrValid)
+                {
+                    row.Cells[columnAddr.Index].Value = string.Format("0x{0:X4}", addr);
+                }
+            }
+            else if (e.ColumnIndex == columnValue.Index && addrValid
+                && Convert.ToString(row.Cells[columnValue.Index].Value) != _editStartText)
+            {
+                try
+                {
+                    string s = Convert.ToString(row.Cells[columnValue.Index].Value).Trim();
+                    if (s.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+                    {
+                        s = s.Substring(2);
+                    }
+                    byte value;
+                    if (_debuger != null && _debuger.Debugging
+                        && byte.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
+                    {
+                        _debuger.RamReader.WriteRam(addr, value);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    IDEGlobal.ErrorOutput(ex.Message + ex.StackTrace);
+                    MessageBox.Show(ex.Message, @"Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                }
+            }
+            UpdateRow(row);
+        }
+        #endregion
+    }
+}
