@@ -246,6 +246,7 @@ namespace IDE
                         //重新读文件
                         uint[] dat = new uint[PrjManager.CurProject.CurChip.EEPROM.Size];
                         ReadEEPROM(curChip, dat);
+                        _eepromForm.UpdateView(dat);
                         bw.Write(_eepromForm.EEdat); 
                     }
                     bw.Close();
@@ -331,7 +332,7 @@ namespace IDE
                 if (Debuger != null && Debuger.Debugging)
                     Debuger.ExitDebug();
 
-                if (DebugDevice.ConnectDevice() == DeviceState.Connected)
+                if (DebugDevice.ConnectDevice(PrjManager.CurProject.CurChip.DebugChipID) == (int)DeviceState.Connected)
                 {
                     DebugDevice.UpdateChips(PrjManager.CurProject.CurChip);    //更改设备中已存芯片信息
                     DebugDevice.SwitchToChip(PrjManager.CurProject.CurChip);   //切换到当前调试芯片信息

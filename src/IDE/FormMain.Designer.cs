@@ -1329,5 +1329,179 @@ namespace IDE
             this.PerformLayout();
 
         }
+
+        /// <summary>
+        /// 必需的设计器变量。
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// 清理所有正在使用的资源。
+        /// </summary>
+        /// <param name="disposing">如果应释放托管资源，为 true；否则为 false。</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private System.Windows.Forms.StatusStrip statusStripMain;
+        private System.Windows.Forms.ToolStripStatusLabel statusLabelNotice;
+        private System.Windows.Forms.ToolStripStatusLabel statusLabelVersion;
+        private System.Windows.Forms.MenuStrip menuStripMain;
+        private System.Windows.Forms.ToolStripMenuItem menuFile;
+        private System.Windows.Forms.ToolStripMenuItem menuFileNew;
+        private System.Windows.Forms.ToolStripMenuItem menuFileNewFile;
+        private System.Windows.Forms.ToolStripMenuItem menuFileNewProject;
+        private System.Windows.Forms.ToolStripMenuItem menuFileOpenFile;
+        private System.Windows.Forms.ToolStripMenuItem menuFileCloseFile;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem2;
+        private System.Windows.Forms.ToolStripMenuItem menuFileOpenProject;
+        private System.Windows.Forms.ToolStripMenuItem menuFileCloseProject;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem3;
+        private System.Windows.Forms.ToolStripMenuItem menuFileSave;
+        private System.Windows.Forms.ToolStripMenuItem menuFileSaveAll;
+        private System.Windows.Forms.ToolStripMenuItem menuFileSaveAs;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator10;
+        private System.Windows.Forms.ToolStripMenuItem menuFileProjectSettings;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator7;
+        private System.Windows.Forms.ToolStripMenuItem menuFileExit;
+        private System.Windows.Forms.ToolStripMenuItem menuEdit;
+        private System.Windows.Forms.ToolStripMenuItem menuEditUndo;
+        private System.Windows.Forms.ToolStripMenuItem menuEditRedo;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator8;
+        private System.Windows.Forms.ToolStripMenuItem menuEditCut;
+        private System.Windows.Forms.ToolStripMenuItem menuEditCopy;
+        private System.Windows.Forms.ToolStripMenuItem menuEditPaste;
+        private System.Windows.Forms.ToolStripMenuItem menuEditDelete;
+        private System.Windows.Forms.ToolStripMenuItem menuEditSelectAll;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator9;
+        private System.Windows.Forms.ToolStripMenuItem menuEditFind;
+        private System.Windows.Forms.ToolStripMenuItem menuEditReplace;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator6;
+        private System.Windows.Forms.ToolStripMenuItem selectionForwardToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem selectionBackwardToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem menuView;
+        private System.Windows.Forms.ToolStripMenuItem menuViewProjectWindow;
+        private System.Windows.Forms.ToolStripMenuItem menuViewOutputWindow;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator16;
+        private System.Windows.Forms.ToolStripMenuItem menuViewToolbar;
+        private System.Windows.Forms.ToolStripMenuItem menuViewBuildToolbar;
+        private System.Windows.Forms.ToolStripMenuItem menuViewEditToolbar;
+        private System.Windows.Forms.ToolStripMenuItem menuViewDebugToolbar;
+        private System.Windows.Forms.ToolStripMenuItem menuViewStardandToolbar;
+        private System.Windows.Forms.ToolStripMenuItem menuViewDebugWindow;
+        private System.Windows.Forms.ToolStripMenuItem menuViewSfrWindow;
+        private System.Windows.Forms.ToolStripMenuItem menuViewRamWindow;
+        private System.Windows.Forms.ToolStripMenuItem menuViewWatchWindow;
+        private System.Windows.Forms.ToolStripMenuItem menuViewEEPROMWindow;
+        private System.Windows.Forms.ToolStripMenuItem menuViewDisassemblyWindow;
+        private System.Windows.Forms.ToolStripMenuItem menuProject;
+        private System.Windows.Forms.ToolStripMenuItem menuProjectNewProject;
+        private System.Windows.Forms.ToolStripMenuItem menuProjectOpenProject;
+        private System.Windows.Forms.ToolStripMenuItem menuProjectCloseProject;
+        private System.Windows.Forms.ToolStripMenuItem menuProjectSaveProject;
+        private System.Windows.Forms.ToolStripMenuItem menuProjectSaveAsProject;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
+        private System.Windows.Forms.ToolStripMenuItem menuProjectAddFile;
+        private System.Windows.Forms.ToolStripMenuItem menuProjectAddFolder;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
+        private System.Windows.Forms.ToolStripMenuItem menuProjectSetCodeOption;
+        private System.Windows.Forms.ToolStripMenuItem menuProjectSettings;
+        private System.Windows.Forms.ToolStripMenuItem menuProjectChangeChip;
+        private System.Windows.Forms.ToolStripMenuItem menuBuild;
+        private System.Windows.Forms.ToolStripMenuItem menuBuildBuild;
+        private System.Windows.Forms.ToolStripMenuItem menuBuildRebuild;
+        private System.Windows.Forms.ToolStripMenuItem menuBuildStop;
+        private System.Windows.Forms.ToolStripMenuItem menuBuildClean;
+        private System.Windows.Forms.ToolStripMenuItem menuDebug;
+        private System.Windows.Forms.ToolStripMenuItem menuDebugStartDebug;
+        private System.Windows.Forms.ToolStripMenuItem menuDebugExitDebug;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
+        private System.Windows.Forms.ToolStripMenuItem menuDebugReset;
+        private System.Windows.Forms.ToolStripMenuItem menuDebugRun;
+        private System.Windows.Forms.ToolStripMenuItem menuDebugStepIn;
+        private System.Windows.Forms.ToolStripMenuItem menuDebugStepOut;
+        private System.Windows.Forms.ToolStripMenuItem menuDebugStepOver;
+        private System.Windows.Forms.ToolStripMenuItem menuDebugPause;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
+        private System.Windows.Forms.ToolStripMenuItem menuDebugRunToCursor;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator5;
+        private System.Windows.Forms.ToolStripMenuItem menuDebugToggleBreakpoint;
+        private System.Windows.Forms.ToolStripMenuItem menuDebugKillAllBreakpoint;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator18;
+        private System.Windows.Forms.ToolStripMenuItem readEEPROMToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem loadEEPROMFileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem exportEEPORMDataToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem eepromEraseToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem menuOption;
+        private System.Windows.Forms.ToolStripMenuItem menuOptionSettings;
+        private System.Windows.Forms.ToolStripMenuItem menuTool;
+        private System.Windows.Forms.ToolStripMenuItem readDeviceInfoToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem menuWindow;
+        private System.Windows.Forms.ToolStripMenuItem menuWindowNewWindow;
+        private System.Windows.Forms.ToolStripMenuItem menuWindowCloseAllWindow;
+        private System.Windows.Forms.ToolStripMenuItem menuHelp;
+        private System.Windows.Forms.ToolStripMenuItem menuHelpAbout;
+        private System.Windows.Forms.ToolStripMenuItem MenuItemUpdate;
+        private System.Windows.Forms.ToolStripMenuItem readCodeMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem showDebugWindowToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem testToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem;
+        private System.Windows.Forms.ToolStrip toolStripStardand;
+        private System.Windows.Forms.ToolStripButton toolStripButtonNew;
+        private System.Windows.Forms.ToolStripButton toolStripButtonAddFile;
+        private System.Windows.Forms.ToolStripButton toolStripButtonOpen;
+        private System.Windows.Forms.ToolStripButton toolStripButtonSaveFile;
+        private System.Windows.Forms.ToolStripButton toolStripButtonSaveAll;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator11;
+        private System.Windows.Forms.ToolStripButton toolStripButtonUndo;
+        private System.Windows.Forms.ToolStripButton toolStripButtonRedo;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator12;
+        private System.Windows.Forms.ToolStripButton toolStripButtonCut;
+        private System.Windows.Forms.ToolStripButton toolStripButtonCopy;
+        private System.Windows.Forms.ToolStripButton toolStripButtonPaste;
+        private System.Windows.Forms.ToolStripButton toolStripButtonDelete;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator15;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel1;
+        private System.Windows.Forms.ToolStripTextBox toolStripTextBoxFind;
+        private System.Windows.Forms.ToolStripButton toolStripButtonFoundPrev;
+        private System.Windows.Forms.ToolStripButton toolStripButtonNext;
+        private System.Windows.Forms.ToolStripButton toolStripButtonFind;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator14;
+        private System.Windows.Forms.ToolStripButton toolStripButtonHelp;
+        private System.Windows.Forms.ToolStrip toolStripDebug;
+        private System.Windows.Forms.ToolStripButton toolStripButtonStartDebug;
+        private System.Windows.Forms.ToolStripButton toolStripButtonStopDebug;
+        private System.Windows.Forms.ToolStripButton toolStripButtonReset;
+        private System.Windows.Forms.ToolStripButton toolStripButtonRun;
+        private System.Windows.Forms.ToolStripButton toolStripButtonStepIn;
+        private System.Windows.Forms.ToolStripButton toolStripButtonStepOut;
+        private System.Windows.Forms.ToolStripButton toolStripButtonStepOver;
+        private System.Windows.Forms.ToolStripButton toolStripButtonPause;
+        private System.Windows.Forms.ToolStripButton toolStripButtonRunToCursor;
+        private System.Windows.Forms.ToolStripButton toolStripButtonToggleBreakpoint;
+        private System.Windows.Forms.ToolStripButton toolStripButtonKillAllBreakpoint;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator13;
+        private System.Windows.Forms.ToolStripButton toolStripButtonDownload;
+        private System.Windows.Forms.ToolStrip toolStripBuild;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel2;
+        private System.Windows.Forms.ToolStripComboBox toolStripComboBoxProjectCompileVersion;
+        private System.Windows.Forms.ToolStripButton toolStripButtonBuild;
+        private System.Windows.Forms.ToolStripButton toolStripButtonRebuild;
+        private System.Windows.Forms.ToolStrip toolStripOption;
+        private System.Windows.Forms.ToolStripButton toolStripButtonCodeOption;
+        private System.Windows.Forms.ToolStripButton toolStripButtonSettings;
+        private System.Windows.Forms.ToolStripButton toolStripButtonChangeChip;
+        private System.Windows.Forms.ToolStripButton toolStripButtonOpenWriter;
+        private System.Windows.Forms.ToolStrip toolStripCodeEdit;
+        private System.Windows.Forms.ToolStripButton toolStripButtonComments;
+        private System.Windows.Forms.ToolStripButton toolStripButtonUncomments;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator17;
+        private System.Windows.Forms.ToolStripButton toolStripButtonNvgForward;
+        private System.Windows.Forms.ToolStripButton toolStripButtonNvgBackward;
     }
 }
