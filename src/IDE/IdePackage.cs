@@ -71,7 +71,7 @@ namespace Ide
             return 0;
         }
 
-        public void Dispose()
+        protected override void Dispose(bool disposing)
         {
             if (_cookie != 0)
             {
@@ -79,6 +79,7 @@ namespace Ide
                 shell.UnadviseBroadcastMessages(_cookie);
                 _cookie = 0;
             }
+            base.Dispose(disposing);
         }
 
         public void SetDomainAndConfigValues()

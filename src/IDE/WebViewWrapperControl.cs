@@ -115,6 +115,7 @@ namespace Ide
                             tokenObject["access_token"] = token;
                             tokenObject["updatedTime"] = DateTime.Now;
                             FilePathHelper.WriteData(FilePathHelper.GetTokenResponseFilePath, tokenObject.ToString());
+                            PageDynamicValues.Token = tokenObject;
                             await MockServer.UpdateUserConfigAsync(tokenObject);
                             queryToExecute = $"console.log({reactEvent})";
                             await webView.ExecuteScriptAsync(queryToExecute);
