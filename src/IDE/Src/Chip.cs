@@ -86,7 +86,7 @@ namespace IDE.Src
                 {
                     if (cw.Index >= 0 && cw.Index < words.Length)
                     {
-                        words[cw.Index] = (words[cw.Index] | (uint)cw.OrValue) & (uint)cw.AndValue;
+                        words[cw.Index] = (words[cw.Index] & (uint)cw.AndValue) | (uint)cw.OrValue;
                     }
                 }
                 return words;
