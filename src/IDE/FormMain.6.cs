@@ -743,6 +743,15 @@ namespace IDE
                 compileEventArg.CompileResult = e.Success;
                 compileEventArg.Compiler = CompilerManager.CurrentCompiler;
                 compileEventArg.CompileConfiguration = CompilerManager.CompileConfiguration;
+                // 输出中的错误和警告行交给项目, 在打开的文档中标记
+                foreach (string line in GetAllOutputText().Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Tuple<string, string, int> location = CompilerManager.CurrentCompiler.GetMessageLocation(line);
+                    if (location != null)
+                    {
+                        compileEventArg.Messages.Add(location);
+                    }
+                }
                 CompilerManager.OnCompileFinished(compileEventArg);
             }
             catch (Exception ex)
