@@ -704,12 +704,8 @@ namespace IDE
         /// </summary>
         private void toolStripComboBoxProjectCompileVersion_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string configuration = toolStripComboBoxProjectCompileVersion.Text;
-            if (configuration != oldCompileConfiguration)
-            {
-                compileConfigurationChanged = true;
-                oldCompileConfiguration = configuration;
-            }
+            // 与最后一次编译时的配置比较
+            compileConfigurationChanged = (toolStripComboBoxProjectCompileVersion.Text != oldCompileConfiguration);
         }
 
         /// <summary>
@@ -743,6 +739,7 @@ namespace IDE
                 compileEventArg.CompileResult = e.Success;
                 compileEventArg.Compiler = CompilerManager.CurrentCompiler;
                 compileEventArg.CompileConfiguration = CompilerManager.CompileConfiguration;
+                oldCompileConfiguration = CompilerManager.CompileConfiguration;
                 // 输出中的错误和警告行交给项目, 在打开的文档中标记
                 foreach (string line in GetAllOutputText().Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries))
                 {
