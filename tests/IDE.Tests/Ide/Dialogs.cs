@@ -133,6 +133,8 @@ namespace IDE.Tests.Ide
                 }
                 Seen.Add("file dialog: " + dlg.Filter);
                 typeof(FileDialog).GetField("fileNames", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dlg, paths);
+                // Mono's file dialog turns a close that did not come from its own Open/Save button into Cancel
+                typeof(FileDialog).GetField("disable_form_closed_event", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dlg, true);
                 f.DialogResult = DialogResult.OK;
                 return true;
             };
