@@ -108,9 +108,10 @@ namespace IDE.Tests.Ide
                 }
                 Seen.Add((string)Field(f, "msgbox_text"));
                 Button[] buttons = (Button[])Field(f, "buttons");
+                // Mono's message box buttons do not carry their results (its No button says Cancel): find them by text
                 foreach (Button b in buttons)
                 {
-                    if (b != null && b.DialogResult == result)
+                    if (b != null && b.Text.Replace("&", "") == result.ToString())
                     {
                         b.PerformClick();
                         return true;
@@ -133,6 +134,8 @@ namespace IDE.Tests.Ide
                 }
                 Seen.Add("file dialog: " + dlg.Filter);
                 typeof(FileDialog).GetField("fileNames", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dlg, paths);
+                // Mono's file dialog turns a close that did not come from its own Open/Save button into Cancel
+                typeof(FileDialog).GetField("disable_form_closed_event", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dlg, true);
                 f.DialogResult = DialogResult.OK;
                 return true;
             };

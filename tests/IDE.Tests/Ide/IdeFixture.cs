@@ -109,6 +109,14 @@ namespace IDE.Tests.Ide
         {
             try
             {
+                // disposed on its own thread: at exit Mono would finalize the window's controls on another and fail
+                Run(() => Main.Dispose());
+            }
+            catch (Exception)
+            {
+            }
+            try
+            {
                 Directory.Delete(Work, true);
             }
             catch (Exception)
