@@ -96,7 +96,8 @@ namespace IDE
             {
                 // Assumes every listed form has a non-null FilePath, including forms created by
                 // NewDocument.
-                if (documentFormList[i].FilePath.ToLower() == filePath.ToLower())
+                // Linux下项目文件中的路径由"\\"拼接, 与'/'混用: 分隔符统一后比较
+                if (documentFormList[i].FilePath.Replace('\\', '/').ToLower() == filePath.Replace('\\', '/').ToLower())
                 {
                     return documentFormList[i];
                 }
