@@ -16,6 +16,10 @@ namespace IDE
         /// </summary>
         private List<FormDocument> documentFormList = new List<FormDocument>();
         public List<EditRollback> RollBackList { get; private set; }
+        /// <summary>
+        /// 已打开的文档窗体 (只读)
+        /// </summary>
+        public IList<FormDocument> DocumentForms { get { return documentFormList.AsReadOnly(); } }
 
         public event EventHandler OnAllDocumentFormClosed;
         public event EventHandler OnDocumentFormOpened;

@@ -1180,35 +1180,11 @@ namespace IDE
         }
 
         /// <summary>
-        /// 已打开的项目文件 (所有项目及芯片头文件) 和当前文档
+        /// 所有已打开的文档 (不在项目中的文件也算)
         /// </summary>
         private List<FormDocument> GetOpenDocuments()
         {
-            List<FormDocument> docs = new List<FormDocument>();
-            for (int i = 0; i < PrjManager.ProjectList.Count; i++)
-            {
-                Project prj = PrjManager.ProjectList[i];
-                List<string> paths = new List<string>();
-                List<IDEDocument> files = prj.GetFiles(null, null, null);
-                for (int j = 0; j < files.Count; j++)
-                {
-                    paths.Add(files[j].Path);
-                }
-                paths.Add(prj.GetHeaderFile());
-                for (int j = 0; j < paths.Count; j++)
-                {
-                    FormDocument doc = DocFormManager.FindDocumentForm(paths[j]);
-                    if (doc != null && !docs.Contains(doc))
-                    {
-                        docs.Add(doc);
-                    }
-                }
-            }
-            if (ActivateDocumentForm != null && !ActivateDocumentForm.IsDisposed && !docs.Contains(ActivateDocumentForm))
-            {
-                docs.Add(ActivateDocumentForm);
-            }
-            return docs;
+            return new List<FormDocument>(DocFormManager.DocumentForms);
         }
         #endregion
 
