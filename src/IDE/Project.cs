@@ -159,10 +159,16 @@ namespace IDE
         }
 
         /// <summary>
-        /// 保存项目文件,失败时抛出异常
+        /// 保存项目文件和项目中已修改的文件,失败时抛出异常
         /// </summary>
         public bool Save()
         {
+            //项目中已修改的文件一起保存 (关闭项目时选"是"、编译之前)
+            List<IDEDocument> files = GetNotSavedFiles(null, null);
+            for (int i = 0; i < files.Count; i++)
+            {
+                FindOpenDocument(files[i].Path).SaveDocument();
+            }
             SaveFile();
             Changed(false);
             return true;
