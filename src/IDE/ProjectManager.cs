@@ -116,9 +116,11 @@ namespace IDE
                 e.ActionCycle = IDEActionCycle.AFTER;
                 if (this.OnProjectManagerEvent != null)
                     this.OnProjectManagerEvent(this, e);
-                //设置当前项目
+                //设置当前项目: 关闭的是当前项目时, 最后打开的项目成为当前项目
                 if (this.ProjectList.Count == 0)
                     this.SetCurProject((Project)null);
+                else if (this.CurProject == project)
+                    this.SetCurProject(this.ProjectList[this.ProjectList.Count - 1]);
                 return true;
             }
             return false;
