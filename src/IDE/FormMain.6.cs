@@ -202,9 +202,13 @@ namespace IDE
 
         private void newProjectToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (DoNewProject() != null)
+            Project prj = DoNewProject();
+            if (prj != null)
             {
                 ShowProjectView();
+                // 标题跟随新项目 (同保存项目), 编译配置为默认 (同打开没有编译配置的项目)
+                this.Text = string.Format("{0} - {1}", AppName, prj.ProjectPath);
+                this.toolStripComboBoxProjectCompileVersion.Text = Project.DEFAULT_CONFIG;
             }
         }
 
@@ -517,10 +521,7 @@ namespace IDE
         #region 项目菜单
         private void menuProjectNewProject_Click(object sender, EventArgs e)
         {
-            if (DoNewProject() != null)
-            {
-                ShowProjectView();
-            }
+            newProjectToolStripMenuItem_Click(sender, e);
         }
 
         private void menuProjectOpenProject_Click(object sender, EventArgs e)
