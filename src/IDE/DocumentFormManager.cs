@@ -16,6 +16,10 @@ namespace IDE
         /// </summary>
         private List<FormDocument> documentFormList = new List<FormDocument>();
         public List<EditRollback> RollBackList { get; private set; }
+        /// <summary>
+        /// 已打开的文档窗体 (只读)
+        /// </summary>
+        public IList<FormDocument> DocumentForms { get { return documentFormList.AsReadOnly(); } }
 
         public event EventHandler OnAllDocumentFormClosed;
         public event EventHandler OnDocumentFormOpened;
@@ -96,7 +100,8 @@ namespace IDE
             {
                 // Assumes every listed form has a non-null FilePath, including forms created by
                 // NewDocument.
-                if (documentFormList[i].FilePath.ToLower() == filePath.ToLower())
+                // Linux下项目文件中的路径由"\\"拼接, 与'/'混用: 分隔符统一后比较
+                if (documentFormList[i].FilePath.Replace('\\', '/').ToLower() == filePath.Replace('\\', '/').ToLower())
                 {
                     return documentFormList[i];
                 }

@@ -202,9 +202,13 @@ namespace IDE
 
         private void newProjectToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (DoNewProject() != null)
+            Project prj = DoNewProject();
+            if (prj != null)
             {
                 ShowProjectView();
+                // 标题跟随新项目 (同保存项目), 编译配置为默认 (同打开没有编译配置的项目)
+                this.Text = string.Format("{0} - {1}", AppName, prj.ProjectPath);
+                this.toolStripComboBoxProjectCompileVersion.Text = Project.DEFAULT_CONFIG;
             }
         }
 
@@ -517,10 +521,7 @@ namespace IDE
         #region 项目菜单
         private void menuProjectNewProject_Click(object sender, EventArgs e)
         {
-            if (DoNewProject() != null)
-            {
-                ShowProjectView();
-            }
+            newProjectToolStripMenuItem_Click(sender, e);
         }
 
         private void menuProjectOpenProject_Click(object sender, EventArgs e)
@@ -1186,35 +1187,11 @@ namespace IDE
         }
 
         /// <summary>
-        /// 已打开的项目文件 (所有项目及芯片头文件) 和当前文档
+        /// 所有已打开的文档 (不在项目中的文件也算)
         /// </summary>
         private List<FormDocument> GetOpenDocuments()
         {
-            List<FormDocument> docs = new List<FormDocument>();
-            for (int i = 0; i < PrjManager.ProjectList.Count; i++)
-            {
-                Project prj = PrjManager.ProjectList[i];
-                List<string> paths = new List<string>();
-                List<IDEDocument> files = prj.GetFiles(null, null, null);
-                for (int j = 0; j < files.Count; j++)
-                {
-                    paths.Add(files[j].Path);
-                }
-                paths.Add(prj.GetHeaderFile());
-                for (int j = 0; j < paths.Count; j++)
-                {
-                    FormDocument doc = DocFormManager.FindDocumentForm(paths[j]);
-                    if (doc != null && !docs.Contains(doc))
-                    {
-                        docs.Add(doc);
-                    }
-                }
-            }
-            if (ActivateDocumentForm != null && !ActivateDocumentForm.IsDisposed && !docs.Contains(ActivateDocumentForm))
-            {
-                docs.Add(ActivateDocumentForm);
-            }
-            return docs;
+            return new List<FormDocument>(DocFormManager.DocumentForms);
         }
         #endregion
 

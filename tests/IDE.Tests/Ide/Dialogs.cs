@@ -108,9 +108,10 @@ namespace IDE.Tests.Ide
                 }
                 Seen.Add((string)Field(f, "msgbox_text"));
                 Button[] buttons = (Button[])Field(f, "buttons");
+                // Mono's message box buttons do not carry their results (its No button says Cancel): find them by text
                 foreach (Button b in buttons)
                 {
-                    if (b != null && b.DialogResult == result)
+                    if (b != null && b.Text.Replace("&", "") == result.ToString())
                     {
                         b.PerformClick();
                         return true;

@@ -109,8 +109,14 @@ namespace IDE.Tests.Ide
         {
             try
             {
-                // disposed here, its tool-strip text box is not left to the finalizers at exit, which crash Mono
+                // disposed on its own thread: at exit Mono would finalize the window's controls on another and fail
                 Run(() => Main.Dispose());
+            }
+            catch (Exception)
+            {
+            }
+            try
+            {
                 Directory.Delete(Work, true);
             }
             catch (Exception)
