@@ -126,16 +126,40 @@ namespace IDE.Tests.Ide
         {
             return f =>
             {
-                FileDialog dlg = Field(f, "owner") as FileDialog;
+                FileDialog dlg = ReadyFileDialog(f);
                 if (dlg == null)
                 {
                     return false;
                 }
                 Seen.Add("file dialog: " + dlg.Filter);
                 typeof(FileDialog).GetField("fileNames", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dlg, paths);
+                // Mono's file dialog takes a close that its own OK button did not make for Cancel
+                typeof(FileDialog).GetField("disable_form_closed_event", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dlg, true);
                 f.DialogResult = DialogResult.OK;
                 return true;
             };
+        }
+
+        /// <summary>
+        /// The open or save file dialog this modal form shows, once it has listed its folder (Mono's dialog lists it on a
+        /// thread of its own, which fails and ends the process if the dialog is closed before); else null.
+        /// </summary>
+        public static FileDialog ReadyFileDialog(Form f)
+        {
+            FileDialog dlg = null;
+            try
+            {
+                dlg = Field(f, "owner") as FileDialog;
+            }
+            catch (MissingFieldException)
+            {
+            }
+            if (dlg == null)
+            {
+                return null;
+            }
+            System.Threading.Thread listing = (System.Threading.Thread)Field(Field(Field(dlg, "mwfFileView"), "vfs"), "worker");
+            return listing != null && listing.IsAlive ? null : dlg;
         }
 
         /// <summary>Answers a folder picker with this folder.</summary>

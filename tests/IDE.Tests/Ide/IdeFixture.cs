@@ -109,6 +109,15 @@ namespace IDE.Tests.Ide
         {
             try
             {
+                // Mono's tool-strip text and combo boxes dispose their controls in their finalizers, which fails (and
+                // ends the process with an error) once the display connection is closed at exit: dispose them here
+                Run(() => Main.Dispose());
+            }
+            catch (Exception)
+            {
+            }
+            try
+            {
                 Directory.Delete(Work, true);
             }
             catch (Exception)
