@@ -107,8 +107,7 @@ namespace IDE
         }
         /// <summary>
         /// Loads a .bin file and writes at most the chip's EEPROM size to the device, then reads
-        /// the EEPROM back to refresh the view. If the project has no chip or no EEPROM, it returns
-        /// quietly without a message.
+        /// the EEPROM back to refresh the view. If the project has no chip or no EEPROM, it says so.
         /// </summary>
         public void DoWriteEEPROM()
         {
@@ -125,7 +124,7 @@ namespace IDE
                 var curChip = PrjManager.CurProject.CurChip;
                 if (curChip == null || curChip.EEPROM == null)
                 {
-                    return;
+                    throw new Exception(curChip == null ? "项目没有选择芯片" : "该芯片没有EEPROM");
                 }
                 OpenFileDialog ofd = new OpenFileDialog();
                 ofd.Filter = ("Bin Files(*.bin)|*.bin");
@@ -225,7 +224,7 @@ namespace IDE
                 var curChip = PrjManager.CurProject.CurChip;
                 if (curChip == null || curChip.EEPROM == null)
                 {
-                    return;
+                    throw new Exception(curChip == null ? "项目没有选择芯片" : "该芯片没有EEPROM");
                 }
 
                 SaveFileDialog sfd = new SaveFileDialog();
@@ -283,7 +282,7 @@ namespace IDE
                 var curChip = PrjManager.CurProject.CurChip;
                 if (curChip == null || curChip.EEPROM == null)
                 {
-                    return;
+                    throw new Exception(curChip == null ? "项目没有选择芯片" : "该芯片没有EEPROM");
                 }
                 Commands.CmdEraseEEPROM.SendForAck();
                 ReadEEPROM();

@@ -1254,8 +1254,7 @@ namespace IDE
             try
             {
                 IDE.Src.Chip curChip = PrjManager.CurProject.CurChip;
-                // ReadEEPROM从下标StartAddr开始填写
-                uint[] eeDat = new uint[curChip.EEPROM.StartAddr + curChip.EEPROM.Size];
+                uint[] eeDat = new uint[curChip.EEPROM.Size];
                 ReadEEPROM(curChip, eeDat);
                 IDEGlobal.DeviceEepromValid = true;
             }
