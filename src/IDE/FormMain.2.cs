@@ -206,7 +206,7 @@ namespace IDE
         }
         /// <summary>
         /// Saves the EEPROM contents held by the EEPROM form to a .bin file. Cancelling the dialog
-        /// still shows the success message.
+        /// writes and says nothing.
         /// </summary>
         public void DoExportEEPORMData()
         {
@@ -250,9 +250,9 @@ namespace IDE
                     }
                     bw.Close();
                     fs.Close();
+                    MessageForm.ShowOutputString("\r\nEEPROM数据导出成功");
+                    MessageBox.Show("EEPROM数据导出成功", "Message", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
-                MessageForm.ShowOutputString("\r\nEEPROM数据导出成功");
-                MessageBox.Show("EEPROM数据导出成功", "Message", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             catch (Exception ex)
             {
