@@ -12,8 +12,8 @@ namespace IDE
     public partial class FormMain : Form
     {
         /// <summary>
-        /// Reads the chip's EEPROM in chunks of at most 58 bytes and fills eeDat starting at index
-        /// StartAddr + offset. eeDat therefore has to hold at least StartAddr + Size entries. For
+        /// Reads the chip's EEPROM in chunks of at most 58 bytes and fills eeDat from index 0, the
+        /// byte at StartAddr. eeDat therefore has to hold at least Size entries. For
         /// example, Size 128 gives two 58-byte reads and a final read of 12 bytes. A null buffer
         /// makes the method return without reading anything.
         /// </summary>
@@ -49,7 +49,7 @@ namespace IDE
                 for (int j = 0; j < 58; j++)
                 {
                     // The payload begins at ReadBuf[6]; the bytes before that are not data.
-                    eeDat[offset + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
+                    eeDat[i * 58 + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
                 }
 
             }
@@ -68,7 +68,7 @@ namespace IDE
 
                 for (int j = 0; j < left; j++)
                 {
-                    eeDat[offset + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
+                    eeDat[nums * 58 + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
                 }
             }
         }
