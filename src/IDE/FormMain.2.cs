@@ -12,8 +12,8 @@ namespace IDE
     public partial class FormMain : Form
     {
         /// <summary>
-        /// Reads the chip's EEPROM in chunks of at most 58 bytes and fills eeDat starting at index
-        /// StartAddr + offset. eeDat therefore has to hold at least StartAddr + Size entries. For
+        /// Reads the chip's EEPROM in chunks of at most 58 bytes and fills eeDat from index 0, the
+        /// byte at StartAddr. eeDat therefore has to hold at least Size entries. For
         /// example, Size 128 gives two 58-byte reads and a final read of 12 bytes. A null buffer
         /// makes the method return without reading anything.
         /// </summary>
@@ -49,7 +49,7 @@ namespace IDE
                 for (int j = 0; j < 58; j++)
                 {
                     // The payload begins at ReadBuf[6]; the bytes before that are not data.
-                    eeDat[offset + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
+                    eeDat[i * 58 + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
                 }
 
             }
@@ -68,7 +68,7 @@ namespace IDE
 
                 for (int j = 0; j < left; j++)
                 {
-                    eeDat[offset + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
+                    eeDat[nums * 58 + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
                 }
             }
         }
@@ -107,8 +107,7 @@ namespace IDE
         }
         /// <summary>
         /// Loads a .bin file and writes at most the chip's EEPROM size to the device, then reads
-        /// the EEPROM back to refresh the view. If the project has no chip or no EEPROM, it returns
-        /// quietly without a message.
+        /// the EEPROM back to refresh the view. If the project has no chip or no EEPROM, it says so.
         /// </summary>
         public void DoWriteEEPROM()
         {
@@ -125,7 +124,7 @@ namespace IDE
                 var curChip = PrjManager.CurProject.CurChip;
                 if (curChip == null || curChip.EEPROM == null)
                 {
-                    return;
+                    throw new Exception(curChip == null ? "项目没有选择芯片" : "该芯片没有EEPROM");
                 }
                 OpenFileDialog ofd = new OpenFileDialog();
                 ofd.Filter = ("Bin Files(*.bin)|*.bin");
@@ -207,7 +206,7 @@ namespace IDE
         }
         /// <summary>
         /// Saves the EEPROM contents held by the EEPROM form to a .bin file. Cancelling the dialog
-        /// still shows the success message.
+        /// writes and says nothing.
         /// </summary>
         public void DoExportEEPORMData()
         {
@@ -225,7 +224,7 @@ namespace IDE
                 var curChip = PrjManager.CurProject.CurChip;
                 if (curChip == null || curChip.EEPROM == null)
                 {
-                    return;
+                    throw new Exception(curChip == null ? "项目没有选择芯片" : "该芯片没有EEPROM");
                 }
 
                 SaveFileDialog sfd = new SaveFileDialog();
@@ -251,9 +250,9 @@ namespace IDE
                     }
                     bw.Close();
                     fs.Close();
+                    MessageForm.ShowOutputString("\r\nEEPROM数据导出成功");
+                    MessageBox.Show("EEPROM数据导出成功", "Message", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
-                MessageForm.ShowOutputString("\r\nEEPROM数据导出成功");
-                MessageBox.Show("EEPROM数据导出成功", "Message", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             catch (Exception ex)
             {
@@ -283,7 +282,7 @@ namespace IDE
                 var curChip = PrjManager.CurProject.CurChip;
                 if (curChip == null || curChip.EEPROM == null)
                 {
-                    return;
+                    throw new Exception(curChip == null ? "项目没有选择芯片" : "该芯片没有EEPROM");
                 }
                 Commands.CmdEraseEEPROM.SendForAck();
                 ReadEEPROM();
