@@ -107,7 +107,8 @@ namespace IDE
         }
         /// <summary>
         /// Loads a .bin file and writes at most the chip's EEPROM size to the device, then reads
-        /// the EEPROM back to refresh the view. If the project has no chip or no EEPROM, it says so.
+        /// the EEPROM back to refresh the view. If the project has no chip or no EEPROM, it returns
+        /// quietly without a message.
         /// </summary>
         public void DoWriteEEPROM()
         {
@@ -124,7 +125,7 @@ namespace IDE
                 var curChip = PrjManager.CurProject.CurChip;
                 if (curChip == null || curChip.EEPROM == null)
                 {
-                    throw new Exception(curChip == null ? "项目没有选择芯片" : "该芯片没有EEPROM");
+                    return;
                 }
                 OpenFileDialog ofd = new OpenFileDialog();
                 ofd.Filter = ("Bin Files(*.bin)|*.bin");
@@ -224,7 +225,7 @@ namespace IDE
                 var curChip = PrjManager.CurProject.CurChip;
                 if (curChip == null || curChip.EEPROM == null)
                 {
-                    throw new Exception(curChip == null ? "项目没有选择芯片" : "该芯片没有EEPROM");
+                    return;
                 }
 
                 SaveFileDialog sfd = new SaveFileDialog();
@@ -282,7 +283,7 @@ namespace IDE
                 var curChip = PrjManager.CurProject.CurChip;
                 if (curChip == null || curChip.EEPROM == null)
                 {
-                    throw new Exception(curChip == null ? "项目没有选择芯片" : "该芯片没有EEPROM");
+                    return;
                 }
                 Commands.CmdEraseEEPROM.SendForAck();
                 ReadEEPROM();

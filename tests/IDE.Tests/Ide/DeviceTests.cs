@@ -237,7 +237,14 @@ namespace IDE.Tests.Ide
             try
             {
                 NewProject("noee", "NOEE100");
-                Assert.All(items, item => Assert.Equal("该芯片没有EEPROM", Message(item)));
+                Assert.Equal("该芯片没有EEPROM", Message(Read));
+                // Load, Export and Erase return quietly for a chip without EEPROM
+                foreach (string item in new[] { Load, Export, Erase })
+                {
+                    int seen = Dialogs.Seen.Count;
+                    Ide.Click(item);
+                    Assert.Equal(seen, Dialogs.Seen.Count);
+                }
                 NewProject("ee");
                 Setting("checkEepromEnable", false);
                 Assert.All(items, item => Assert.Equal("EEPROM禁止使用", Message(item)));
