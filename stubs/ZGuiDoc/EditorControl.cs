@@ -236,9 +236,12 @@ namespace ZGuiDoc
             get { return textBox.SelectionStart; }
         }
 
+        /// <summary>
+        /// 选中的字符数（Mono的RichTextBox的SelectionLength把选区中的每个换行算作两个字符，选中文本的长度是对的）
+        /// </summary>
         public int SelectionLength
         {
-            get { return textBox.SelectionLength; }
+            get { return textBox.SelectedText.Length; }
         }
 
         /// <summary>
@@ -249,13 +252,13 @@ namespace ZGuiDoc
             get
             {
                 int start = Math.Min(textBox.SelectionStart, curText.Length);
-                int len = Math.Min(textBox.SelectionLength, curText.Length - start);
+                int len = Math.Min(SelectionLength, curText.Length - start);
                 return curText.Substring(start, len);
             }
             set
             {
                 int start = Math.Min(textBox.SelectionStart, curText.Length);
-                int len = Math.Min(textBox.SelectionLength, curText.Length - start);
+                int len = Math.Min(SelectionLength, curText.Length - start);
                 string text = NormalizeText(value);
                 // 只替换真正不同的部分，其余行上的标记不受影响
                 int prefix = 0;
@@ -554,9 +557,10 @@ namespace ZGuiDoc
             bool readOnly = textBox.ReadOnly;
             suppressTextEvent = true;
             textBox.ReadOnly = false;
-            textBox.Select(start, length);
-            textBox.SelectedText = text;
+            // Mono的RichTextBox替换多行选区时会丢掉或留下文字，整段文本一起换
+            textBox.Text = curText.Substring(0, start) + text + curText.Substring(start + length);
             textBox.Select(start + text.Length, 0);
+            textBox.ScrollToCaret();
             textBox.ReadOnly = readOnly;
             textBox.BackColor = SystemColors.Window;
             suppressTextEvent = false;
