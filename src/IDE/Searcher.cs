@@ -164,7 +164,7 @@ namespace IDE
             string[] lines = this.ContentString.Split('\n');
 
             //查找规则表达式
-            string strPattern = param.FindWhatString;
+            string strPattern = Regex.Escape(param.FindWhatString);
             if(param.MatchWholeWord)
                 strPattern = string.Format(@"\b{0}\b",strPattern);
 
