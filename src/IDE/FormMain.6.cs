@@ -1704,6 +1704,7 @@ namespace IDE
             }
             resultList.AddLine(string.Format("查找\"{0}\"完成,共找到{1}处", param.FindWhatString, CurSearcher.MatchedCount));
             ShowOutputView();
+            MessageForm.ShowFindInFilesPage();
         }
         #endregion
 

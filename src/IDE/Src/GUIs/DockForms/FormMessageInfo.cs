@@ -73,7 +73,7 @@ namespace IDE.Src.GUIs.DockForms
 
         #region 公共方法
         /// <summary>
-        /// 在输出页追加文本（可含\r\n），任意线程都可以调用
+        /// 在输出页追加文本（可含\r\n）并显示输出页，任意线程都可以调用
         /// </summary>
         public void ShowOutputString(string s)
         {
@@ -82,7 +82,16 @@ namespace IDE.Src.GUIs.DockForms
                 BeginInvoke(new Action<string>(ShowOutputString), s);
                 return;
             }
+            tabControlMessage.SelectedTab = tabPageOutput;
             frmOutput.AppendText(s);
+        }
+
+        /// <summary>
+        /// 显示查找结果页
+        /// </summary>
+        public void ShowFindInFilesPage()
+        {
+            tabControlMessage.SelectedTab = tabPageFindInFiles;
         }
         #endregion
     }
