@@ -110,7 +110,8 @@ namespace IDE.Tests.Ide
                 Button[] buttons = (Button[])Field(f, "buttons");
                 foreach (Button b in buttons)
                 {
-                    if (b != null && b.DialogResult == result)
+                    // Mono's message box buttons carry no or wrong results (its No button has Cancel): their text names it
+                    if (b != null && b.Text == result.ToString())
                     {
                         b.PerformClick();
                         return true;
@@ -133,6 +134,8 @@ namespace IDE.Tests.Ide
                 }
                 Seen.Add("file dialog: " + dlg.Filter);
                 typeof(FileDialog).GetField("fileNames", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dlg, paths);
+                // Mono's file dialog turns a close that did not come from its own Open/Save button into Cancel
+                typeof(FileDialog).GetField("disable_form_closed_event", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dlg, true);
                 f.DialogResult = DialogResult.OK;
                 return true;
             };

@@ -109,6 +109,8 @@ namespace IDE.Tests.Ide
         {
             try
             {
+                // disposed here, its tool-strip text box is not left to the finalizers at exit, which crash Mono
+                Run(() => Main.Dispose());
                 Directory.Delete(Work, true);
             }
             catch (Exception)
