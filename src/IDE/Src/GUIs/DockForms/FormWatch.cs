@@ -209,8 +209,20 @@ namespace IDE.Src.GUIs.DockForms
         /// </summary>
         private void gridWatch_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.RowIndex < 0 || gridWatch.Rows[e.RowIndex].IsNewRow)
+            if (e.RowIndex < 0)
             {
+                return;
+            }
+            if (gridWatch.Rows[e.RowIndex].IsNewRow)
+            {
+                //Mono在CellEndEdit之后才把新行的输入提交为一行：提交后再处理输入的地址
+                BeginInvoke(new MethodInvoker(() =>
+                {
+                    if (e.RowIndex < gridWatch.Rows.Count && !gridWatch.Rows[e.RowIndex].IsNewRow)
+                    {
+                        gridWatch_CellEndEdit(sender, e);
+                    }
+                }));
                 return;
             }
             DataGridViewRow row = gridWatch.Rows[e.RowIndex];
