@@ -109,6 +109,9 @@ namespace IDE.Tests.Ide
         {
             try
             {
+                // Mono finalizes every object when the process exits, after the X connection is closed: a tool-strip
+                // text or combo box never disposed then throws in its finalizer and the passed test's process fails
+                Run(() => Main.Dispose());
                 Directory.Delete(Work, true);
             }
             catch (Exception)
