@@ -53,6 +53,12 @@ namespace ZGuiDoc
                 }
                 return base.ProcessCmdKey(ref msg, keyData);
             }
+
+            protected override void OnGotFocus(EventArgs e)
+            {
+                base.OnGotFocus(e);
+                owner.RaiseEnter();
+            }
         }
 
         /// <summary>
@@ -706,6 +712,19 @@ namespace ZGuiDoc
         {
             base.OnGotFocus(e);
             textBox.Focus();
+        }
+
+        /// <summary>
+        /// Enter发生在文本框得到焦点时（RaiseEnter），不随容器的激活：编辑器在非顶层窗体（文档页和停靠窗口中的窗体）里，
+        /// Mono在那里点击时不发生Enter，首次显示窗体时却在没有焦点时发生
+        /// </summary>
+        protected override void OnEnter(EventArgs e)
+        {
+        }
+
+        private void RaiseEnter()
+        {
+            base.OnEnter(EventArgs.Empty);
         }
 
         protected override void OnFontChanged(EventArgs e)

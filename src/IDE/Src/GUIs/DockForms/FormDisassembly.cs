@@ -176,11 +176,7 @@ namespace IDE.Src.GUIs.DockForms
         /// </summary>
         private void editor_Enter(object sender, EventArgs e)
         {
-            //启动时窗体还没有放进停靠窗口就显示了，Mono这时把焦点给了编辑器：那不是用户进入反汇编窗口
-            if (Parent != null)
-            {
-                Program.IsDisassemblyDebuger = true;
-            }
+            Program.IsDisassemblyDebuger = true;
         }
         #endregion
     }
