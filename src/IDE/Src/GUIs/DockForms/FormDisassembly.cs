@@ -153,7 +153,7 @@ namespace IDE.Src.GUIs.DockForms
         }
 
         /// <summary>
-        /// 点击图标栏切换该行的断点
+        /// 点击图标栏切换该行的断点，调试中马上下载断点
         /// </summary>
         private void editor_IconBarClick(object sender, int line)
         {
@@ -169,6 +169,8 @@ namespace IDE.Src.GUIs.DockForms
             {
                 editor.SetLineMark(line, LineMark.Breakpoint);
             }
+            //调试中马上下载断点（不在调试中时不下载）
+            Program.mainForm.DoDownloadBreakpoints();
         }
 
         /// <summary>
