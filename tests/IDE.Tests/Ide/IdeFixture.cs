@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -25,6 +26,12 @@ namespace IDE.Tests.Ide
 
         public IdeFixture()
         {
+            // xunit also makes this fixture in the test host, whose program folder is the SDK's, shared by every test
+            // run on the machine: only the test's own process (IDE.Tests.exe, see IdeProcess) starts an IDE
+            if (Assembly.GetEntryAssembly() != typeof(IdeFixture).Assembly)
+            {
+                return;
+            }
             Work = Path.Combine(Path.GetTempPath(), "ide-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Work);
             // the program folder of the IDE under test is this test's output folder, which holds the shipped data;
@@ -107,6 +114,10 @@ namespace IDE.Tests.Ide
 
         public void Dispose()
         {
+            if (Work == null)
+            {
+                return;
+            }
             try
             {
                 // Mono finalizes every object when the process exits, after the X connection is closed: a tool-strip
