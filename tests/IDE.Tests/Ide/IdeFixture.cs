@@ -6,9 +6,10 @@ using Xunit;
 
 namespace IDE.Tests.Ide
 {
-    // The IDE keeps one main window and static state (Program.mainForm, the emulator): its tests run one after another.
+    // The IDE's tests share its program folder (app_settings.xml, the chip files): they run one after another.
+    // Each makes its own IdeFixture in its own process (IdeProcess), none in the test host.
     [CollectionDefinition("IDE")]
-    public class IdeCollection : ICollectionFixture<IdeFixture> { }
+    public class IdeCollection { }
 
     /// <summary>
     /// Starts the IDE as IDE.exe does (Program.mainForm = new FormMain(), Application.Run) on a thread of its own, and runs
