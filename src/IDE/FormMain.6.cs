@@ -857,13 +857,16 @@ namespace IDE
             DoDownLoad();
         }
 
-        private void exitDebugToolStripMenuItem_Click(object sender, EventArgs e)
+        /// <summary>
+        /// 调试中时执行一个调试命令
+        /// </summary>
+        private void DoDebugCommand(Action<AbstractDebuger> command)
         {
             try
             {
                 if (Debuger != null && Debuger.Debugging)
                 {
-                    Debuger.ExitDebug();
+                    command(Debuger);
                 }
             }
             catch (Exception ex)
@@ -871,86 +874,36 @@ namespace IDE
                 IDEGlobal.ErrorOutput(ex.Message + ex.StackTrace);
                 MessageBox.Show(ex.Message, @"Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
+        }
+
+        private void exitDebugToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            DoDebugCommand(d => d.ExitDebug());
         }
 
         private void resetToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            try
-            {
-                if (Debuger != null && Debuger.Debugging)
-                {
-                    Debuger.Reset();
-                }
-            }
-            catch (Exception ex)
-            {
-                IDEGlobal.ErrorOutput(ex.Message + ex.StackTrace);
-                MessageBox.Show(ex.Message, @"Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            }
+            DoDebugCommand(d => d.Reset());
         }
 
         private void runToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            try
-            {
-                if (Debuger != null && Debuger.Debugging)
-                {
-                    Debuger.Run();
-                }
-            }
-            catch (Exception ex)
-            {
-                IDEGlobal.ErrorOutput(ex.Message + ex.StackTrace);
-                MessageBox.Show(ex.Message, @"Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            }
+            DoDebugCommand(d => d.Run());
         }
 
         private void stepInToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            try
-            {
-                if (Debuger != null && Debuger.Debugging)
-                {
-                    Debuger.StepIn();
-                }
-            }
-            catch (Exception ex)
-            {
-                IDEGlobal.ErrorOutput(ex.Message + ex.StackTrace);
-                MessageBox.Show(ex.Message, @"Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            }
+            DoDebugCommand(d => d.StepIn());
         }
 
         private void stepOutToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            try
-            {
-                if (Debuger != null && Debuger.Debugging)
-                {
-                    Debuger.StepOut();
-                }
-            }
-            catch (Exception ex)
-            {
-                IDEGlobal.ErrorOutput(ex.Message + ex.StackTrace);
-                MessageBox.Show(ex.Message, @"Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            }
+            DoDebugCommand(d => d.StepOut());
         }
 
         private void stepOverToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            try
-            {
-                if (Debuger != null && Debuger.Debugging)
-                {
-                    Debuger.StepOver();
-                }
-            }
-            catch (Exception ex)
-            {
-                IDEGlobal.ErrorOutput(ex.Message + ex.StackTrace);
-                MessageBox.Show(ex.Message, @"Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            }
+            DoDebugCommand(d => d.StepOver());
         }
 
         /// <summary>
