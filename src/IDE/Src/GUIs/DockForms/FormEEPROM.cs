@@ -8,12 +8,11 @@ namespace IDE.Src.GUIs.DockForms
     /// <summary>
     /// EEPROM窗口：EEPROM数据的十六进制表格，每行16个字节
     /// </summary>
-    public class FormEEPROM : Form
+    public class FormEEPROM : FormDebugGrid
     {
         #region 成员
         private const int BYTES_PER_ROW = 16;
         private FormMain _mainForm;
-        private AbstractDebuger _debuger;
         private DataGridView gridEeprom;
         /// <summary>
         /// 当前显示的数据
@@ -143,22 +142,6 @@ namespace IDE.Src.GUIs.DockForms
                 ResetEEView(size);
             }
         }
-
-        /// <summary>
-        /// 新的调试器：读数命令中有读EEPROM时，调试器读回数值后刷新
-        /// </summary>
-        public void OnNewDebuger(AbstractDebuger d)
-        {
-            if (_debuger != null)
-            {
-                _debuger.OnUpdateValue -= new EventHandler<EventArgs>(Debuger_OnUpdateValue);
-            }
-            _debuger = d;
-            if (_debuger != null)
-            {
-                _debuger.OnUpdateValue += new EventHandler<EventArgs>(Debuger_OnUpdateValue);
-            }
-        }
         #endregion
 
         #region 私有方法
@@ -200,7 +183,10 @@ namespace IDE.Src.GUIs.DockForms
             return false;
         }
 
-        private void Debuger_OnUpdateValue(object sender, EventArgs e)
+        /// <summary>
+        /// 调试器读回了数值：读数命令中有读EEPROM时刷新（UpdateView自己转到界面线程）
+        /// </summary>
+        protected override void Debuger_OnUpdateValue(object sender, EventArgs e)
         {
             Project prj = _mainForm.PrjManager.CurProject;
             if (_debuger == null || _debuger.RamReader == null || !ReadsEeprom()

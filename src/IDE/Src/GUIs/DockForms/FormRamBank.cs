@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 
 namespace IDE.Src.GUIs.DockForms
@@ -9,17 +8,12 @@ namespace IDE.Src.GUIs.DockForms
     /// <summary>
     /// RAM窗口：芯片RAM的十六进制表格，每行16个字节，调试时显示当前值，改写一个字节即写入芯片
     /// </summary>
-    public class FormRamBank : Form
+    public class FormRamBank : FormDebugGrid
     {
         #region 成员
         private const int BYTES_PER_ROW = 16;
         private FormMain _mainForm;
-        private AbstractDebuger _debuger;
         private DataGridView gridRam;
-        /// <summary>
-        /// 开始编辑时单元的文字，结束编辑时没有改变就不写入
-        /// </summary>
-        private string _editStartText;
 
         /// <summary>
         /// 一个字节单元的读地址和写地址
@@ -70,35 +64,14 @@ namespace IDE.Src.GUIs.DockForms
             this.gridRam.MultiSelect = false;
             this.gridRam.BackgroundColor = SystemColors.Window;
             this.gridRam.Font = new Font(FontFamily.GenericMonospace, 9F);
-            this.gridRam.CellBeginEdit += new DataGridViewCellCancelEventHandler(gridRam_CellBeginEdit);
             this.gridRam.CellEndEdit += new DataGridViewCellEventHandler(gridRam_CellEndEdit);
-            this.gridRam.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(gridRam_EditingControlShowing);
+            SetEditGrid(this.gridRam);
 
             this.ClientSize = new Size(500, 400);
             this.Controls.Add(this.gridRam);
             this.ShowInTaskbar = false;
-            this.VisibleChanged += new EventHandler(FormRamBank_VisibleChanged);
             ((System.ComponentModel.ISupportInitialize)(this.gridRam)).EndInit();
             this.ResumeLayout(false);
-        }
-        #endregion
-
-        #region 公共方法
-        /// <summary>
-        /// 新的调试器：按当前项目的芯片重建表格，并在调试器读回数值后刷新
-        /// </summary>
-        public void OnNewDebuger(AbstractDebuger d)
-        {
-            if (_debuger != null)
-            {
-                _debuger.OnUpdateValue -= new EventHandler<EventArgs>(Debuger_OnUpdateValue);
-            }
-            _debuger = d;
-            if (_debuger != null)
-            {
-                _debuger.OnUpdateValue += new EventHandler<EventArgs>(Debuger_OnUpdateValue);
-            }
-            BuildRows();
         }
         #endregion
 
@@ -106,7 +79,7 @@ namespace IDE.Src.GUIs.DockForms
         /// <summary>
         /// 按芯片RamInfoList的各段生成行，行首地址按16字节对齐，不属于任何段的单元为空且只读
         /// </summary>
-        private void BuildRows()
+        protected override void BuildRows()
         {
             gridRam.Rows.Clear();
             Project prj = _mainForm.PrjManager.CurProject;
@@ -160,7 +133,7 @@ namespace IDE.Src.GUIs.DockForms
         /// <summary>
         /// 从调试器读回的数据刷新每个字节
         /// </summary>
-        private void UpdateValues()
+        protected override void UpdateValues()
         {
             if (_debuger == null || _debuger.RamReader == null)
             {
@@ -193,51 +166,6 @@ namespace IDE.Src.GUIs.DockForms
         #endregion
 
         #region 事件处理
-        private void Debuger_OnUpdateValue(object sender, EventArgs e)
-        {
-            if (!IsHandleCreated)
-            {
-                return;
-            }
-            if (InvokeRequired)
-            {
-                BeginInvoke(new MethodInvoker(UpdateValues));
-                return;
-            }
-            UpdateValues();
-        }
-
-        private void FormRamBank_VisibleChanged(object sender, EventArgs e)
-        {
-            if (Visible)
-            {
-                UpdateValues();
-            }
-        }
-
-        private void gridRam_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
-        {
-            _editStartText = Convert.ToString(gridRam.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
-        }
-
-        private void gridRam_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
-        {
-            e.Control.KeyDown -= new KeyEventHandler(EditingControl_KeyDown);
-            e.Control.KeyDown += new KeyEventHandler(EditingControl_KeyDown);
-        }
-
-        /// <summary>
-        /// 回车结束编辑（Mono下编辑框不把回车交给表格）
-        /// </summary>
-        private void EditingControl_KeyDown(object sender, KeyEventArgs e)
-        {
-            if (e.KeyCode == Keys.Enter)
-            {
-                gridRam.EndEdit();
-                e.Handled = true;
-            }
-        }
-
         /// <summary>
         /// 改写了一个字节：调试中写入芯片，否则恢复原值
         /// </summary>
@@ -251,15 +179,10 @@ namespace IDE.Src.GUIs.DockForms
             RamCell ram = cell.Tag as RamCell;
             try
             {
-                string s = Convert.ToString(cell.Value).Trim();
-                bool changed = s != _editStartText;
-                if (s.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
-                {
-                    s = s.Substring(2);
-                }
+                string s = Convert.ToString(cell.Value);
                 byte value;
-                if (ram != null && _debuger != null && _debuger.Debugging && changed
-                    && byte.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
+                if (ram != null && _debuger != null && _debuger.Debugging && s.Trim() != _editStartText
+                    && TryParseHexByte(s, out value))
                 {
                     _debuger.RamReader.WriteRam(ram.WriteAddr, value);
                     cell.Value = value.ToString("X2");

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 
@@ -10,16 +9,11 @@ namespace IDE.Src.GUIs.DockForms
     /// <summary>
     /// 寄存器窗口：芯片的SFR列表，调试时显示当前值，改写值列写入芯片
     /// </summary>
-    public class FormReg : Form
+    public class FormReg : FormDebugGrid
     {
         #region 成员
         private FormMain _mainForm;
-        private AbstractDebuger _debuger;
         private DataGridView gridReg;
-        /// <summary>
-        /// 开始编辑时单元的文字，结束编辑时没有改变就不写入
-        /// </summary>
-        private string _editStartText;
         private DataGridViewTextBoxColumn columnName;
         private DataGridViewTextBoxColumn columnAddr;
         private DataGridViewTextBoxColumn columnValue;
@@ -76,35 +70,14 @@ namespace IDE.Src.GUIs.DockForms
             this.gridReg.MultiSelect = false;
             this.gridReg.BackgroundColor = SystemColors.Window;
             this.gridReg.Font = new Font(FontFamily.GenericMonospace, 9F);
-            this.gridReg.CellBeginEdit += new DataGridViewCellCancelEventHandler(gridReg_CellBeginEdit);
             this.gridReg.CellEndEdit += new DataGridViewCellEventHandler(gridReg_CellEndEdit);
-            this.gridReg.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(gridReg_EditingControlShowing);
+            SetEditGrid(this.gridReg);
 
             this.ClientSize = new Size(400, 400);
             this.Controls.Add(this.gridReg);
             this.ShowInTaskbar = false;
-            this.VisibleChanged += new EventHandler(FormReg_VisibleChanged);
             ((System.ComponentModel.ISupportInitialize)(this.gridReg)).EndInit();
             this.ResumeLayout(false);
-        }
-        #endregion
-
-        #region 公共方法
-        /// <summary>
-        /// 新的调试器：按当前项目的芯片重建寄存器列表，并在调试器读回数值后刷新
-        /// </summary>
-        public void OnNewDebuger(AbstractDebuger d)
-        {
-            if (_debuger != null)
-            {
-                _debuger.OnUpdateValue -= new EventHandler<EventArgs>(Debuger_OnUpdateValue);
-            }
-            _debuger = d;
-            if (_debuger != null)
-            {
-                _debuger.OnUpdateValue += new EventHandler<EventArgs>(Debuger_OnUpdateValue);
-            }
-            BuildRows();
         }
         #endregion
 
@@ -112,7 +85,7 @@ namespace IDE.Src.GUIs.DockForms
         /// <summary>
         /// 按芯片的SfrInfoList生成行（同一读地址只列一次）
         /// </summary>
-        private void BuildRows()
+        protected override void BuildRows()
         {
             gridReg.Rows.Clear();
             Project prj = _mainForm.PrjManager.CurProject;
@@ -145,7 +118,7 @@ namespace IDE.Src.GUIs.DockForms
         /// <summary>
         /// 从调试器读回的数据刷新值和位
         /// </summary>
-        private void UpdateValues()
+        protected override void UpdateValues()
         {
             if (_debuger == null || _debuger.RamReader == null)
             {
@@ -198,76 +171,9 @@ namespace IDE.Src.GUIs.DockForms
             }
             return sb.ToString();
         }
-
-        /// <summary>
-        /// 解析十六进制字节（可带0x前缀或h后缀）
-        /// </summary>
-        private static bool TryParseHexByte(string s, out byte value)
-        {
-            value = 0;
-            if (s == null)
-            {
-                return false;
-            }
-            s = s.Trim();
-            if (s.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
-            {
-                s = s.Substring(2);
-            }
-            else if (s.EndsWith("h", StringComparison.OrdinalIgnoreCase))
-            {
-                s = s.Substring(0, s.Length - 1);
-            }
-            return byte.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value);
-        }
         #endregion
 
         #region 事件处理
-        private void Debuger_OnUpdateValue(object sender, EventArgs e)
-        {
-            if (!IsHandleCreated)
-            {
-                return;
-            }
-            if (InvokeRequired)
-            {
-                BeginInvoke(new MethodInvoker(UpdateValues));
-                return;
-            }
-            UpdateValues();
-        }
-
-        private void FormReg_VisibleChanged(object sender, EventArgs e)
-        {
-            if (Visible)
-            {
-                UpdateValues();
-            }
-        }
-
-        private void gridReg_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
-        {
-            _editStartText = Convert.ToString(gridReg.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
-        }
-
-        private void gridReg_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
-        {
-            e.Control.KeyDown -= new KeyEventHandler(EditingControl_KeyDown);
-            e.Control.KeyDown += new KeyEventHandler(EditingControl_KeyDown);
-        }
-
-        /// <summary>
-        /// 回车结束编辑（Mono下编辑框不把回车交给表格）
-        /// </summary>
-        private void EditingControl_KeyDown(object sender, KeyEventArgs e)
-        {
-            if (e.KeyCode == Keys.Enter)
-            {
-                gridReg.EndEdit();
-                e.Handled = true;
-            }
-        }
-
         /// <summary>
         /// 改写了值：调试中写入芯片，否则恢复原值
         /// </summary>

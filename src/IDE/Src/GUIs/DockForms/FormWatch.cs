@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 
 namespace IDE.Src.GUIs.DockForms
@@ -8,15 +7,10 @@ namespace IDE.Src.GUIs.DockForms
     /// <summary>
     /// Watch窗口：用户输入要观察的地址（十六进制），调试时显示当前值，改写值即写入芯片
     /// </summary>
-    public class FormWatch : Form
+    public class FormWatch : FormDebugGrid
     {
         #region 成员
-        private AbstractDebuger _debuger;
         private DataGridView gridWatch;
-        /// <summary>
-        /// 开始编辑时单元的文字，结束编辑时没有改变就不写入
-        /// </summary>
-        private string _editStartText;
         private DataGridViewTextBoxColumn columnAddr;
         private DataGridViewTextBoxColumn columnValue;
         private DataGridViewTextBoxColumn columnDec;
@@ -56,35 +50,14 @@ namespace IDE.Src.GUIs.DockForms
             this.gridWatch.SelectionMode = DataGridViewSelectionMode.CellSelect;
             this.gridWatch.BackgroundColor = SystemColors.Window;
             this.gridWatch.Font = new Font(FontFamily.GenericMonospace, 9F);
-            this.gridWatch.CellBeginEdit += new DataGridViewCellCancelEventHandler(gridWatch_CellBeginEdit);
             this.gridWatch.CellEndEdit += new DataGridViewCellEventHandler(gridWatch_CellEndEdit);
-            this.gridWatch.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(gridWatch_EditingControlShowing);
+            SetEditGrid(this.gridWatch);
 
             this.ClientSize = new Size(400, 200);
             this.Controls.Add(this.gridWatch);
             this.ShowInTaskbar = false;
-            this.VisibleChanged += new EventHandler(FormWatch_VisibleChanged);
             ((System.ComponentModel.ISupportInitialize)(this.gridWatch)).EndInit();
             this.ResumeLayout(false);
-        }
-        #endregion
-
-        #region 公共方法
-        /// <summary>
-        /// 新的调试器：在调试器读回数值后刷新
-        /// </summary>
-        public void OnNewDebuger(AbstractDebuger d)
-        {
-            if (_debuger != null)
-            {
-                _debuger.OnUpdateValue -= new EventHandler<EventArgs>(Debuger_OnUpdateValue);
-            }
-            _debuger = d;
-            if (_debuger != null)
-            {
-                _debuger.OnUpdateValue += new EventHandler<EventArgs>(Debuger_OnUpdateValue);
-            }
-            UpdateValues();
         }
         #endregion
 
@@ -92,7 +65,7 @@ namespace IDE.Src.GUIs.DockForms
         /// <summary>
         /// 刷新每个有效地址的值
         /// </summary>
-        private void UpdateValues()
+        protected override void UpdateValues()
         {
             foreach (DataGridViewRow row in gridWatch.Rows)
             {
@@ -134,76 +107,9 @@ namespace IDE.Src.GUIs.DockForms
                 row.Cells[columnDec.Index].Value = dec;
             }
         }
-
-        /// <summary>
-        /// 解析十六进制数（可带0x前缀或h后缀）
-        /// </summary>
-        private static bool TryParseHex(string s, out int value)
-        {
-            value = 0;
-            if (s == null)
-            {
-                return false;
-            }
-            s = s.Trim();
-            if (s.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
-            {
-                s = s.Substring(2);
-            }
-            else if (s.EndsWith("h", StringComparison.OrdinalIgnoreCase))
-            {
-                s = s.Substring(0, s.Length - 1);
-            }
-            return int.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value) && value >= 0;
-        }
         #endregion
 
         #region 事件处理
-        private void Debuger_OnUpdateValue(object sender, EventArgs e)
-        {
-            if (!IsHandleCreated)
-            {
-                return;
-            }
-            if (InvokeRequired)
-            {
-                BeginInvoke(new MethodInvoker(UpdateValues));
-                return;
-            }
-            UpdateValues();
-        }
-
-        private void FormWatch_VisibleChanged(object sender, EventArgs e)
-        {
-            if (Visible)
-            {
-                UpdateValues();
-            }
-        }
-
-        private void gridWatch_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
-        {
-            _editStartText = Convert.ToString(gridWatch.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
-        }
-
-        private void gridWatch_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
-        {
-            e.Control.KeyDown -= new KeyEventHandler(EditingControl_KeyDown);
-            e.Control.KeyDown += new KeyEventHandler(EditingControl_KeyDown);
-        }
-
-        /// <summary>
-        /// 回车结束编辑（Mono下编辑框不把回车交给表格）
-        /// </summary>
-        private void EditingControl_KeyDown(object sender, KeyEventArgs e)
-        {
-            if (e.KeyCode == Keys.Enter)
-            {
-                gridWatch.EndEdit();
-                e.Handled = true;
-            }
-        }
-
         /// <summary>
         /// 输入了地址：规范显示并刷新值；改写了值：调试中写入芯片
         /// </summary>
@@ -240,14 +146,9 @@ namespace IDE.Src.GUIs.DockForms
             {
                 try
                 {
-                    string s = Convert.ToString(row.Cells[columnValue.Index].Value).Trim();
-                    if (s.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
-                    {
-                        s = s.Substring(2);
-                    }
                     byte value;
                     if (_debuger != null && _debuger.Debugging
-                        && byte.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
+                        && TryParseHexByte(Convert.ToString(row.Cells[columnValue.Index].Value), out value))
                     {
                         _debuger.RamReader.WriteRam(addr, value);
                     }
