@@ -189,7 +189,7 @@ namespace IDE.Tests.Ide
             Assert.Equal("RA0=0 RA1=1 RA2=0 RA3=1 RA4=1 RA5=0", Ide.Run(() => porta.Cells[3].Value));
             Assert.Equal("11", Ide.Run(() => ram20.Cells[1].Value));
             Edit(watch, 0, 0, "30");                    // the new row
-            Ide.WaitFor(() => "0x0030 33 51" == string.Join(" ", watch.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value)));
+            Ide.WaitFor(() => "0x0030 33" == string.Join(" ", watch.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value)));
 
             // values written in the windows reach the device and read back after a step
             Edit(sfr, porta.Index, 2, "A5");

@@ -21,7 +21,6 @@ namespace IDE.Src.GUIs.DockForms
         private ToolStripMenuItem menuSetActive;
         private ToolStripMenuItem menuAddFile;
         private ToolStripMenuItem menuAddFolder;
-        private ToolStripMenuItem menuSaveProject;
         private ToolStripMenuItem menuCloseProject;
         private ToolStripMenuItem menuProjectProperties;
         private ToolStripMenuItem menuRemoveFolder;
@@ -54,7 +53,6 @@ namespace IDE.Src.GUIs.DockForms
             this.menuSetActive = new ToolStripMenuItem();
             this.menuAddFile = new ToolStripMenuItem();
             this.menuAddFolder = new ToolStripMenuItem();
-            this.menuSaveProject = new ToolStripMenuItem();
             this.menuCloseProject = new ToolStripMenuItem();
             this.menuProjectProperties = new ToolStripMenuItem();
             this.menuRemoveFolder = new ToolStripMenuItem();
@@ -69,8 +67,6 @@ namespace IDE.Src.GUIs.DockForms
             this.menuAddFile.Click += new EventHandler(menuAddFile_Click);
             this.menuAddFolder.Text = "添加文件夹...";
             this.menuAddFolder.Click += new EventHandler(menuAddFolder_Click);
-            this.menuSaveProject.Text = "保存项目";
-            this.menuSaveProject.Click += new EventHandler(menuSaveProject_Click);
             this.menuCloseProject.Text = "关闭项目";
             this.menuCloseProject.Click += new EventHandler(menuCloseProject_Click);
             this.menuProjectProperties.Text = "属性";
@@ -81,7 +77,6 @@ namespace IDE.Src.GUIs.DockForms
                 this.menuAddFile,
                 this.menuAddFolder,
                 new ToolStripSeparator(),
-                this.menuSaveProject,
                 this.menuCloseProject,
                 new ToolStripSeparator(),
                 this.menuProjectProperties});
@@ -385,15 +380,6 @@ namespace IDE.Src.GUIs.DockForms
             {
                 IDEGlobal.ErrorOutput(ex.Message + ex.StackTrace);
                 MessageBox.Show(ex.Message, @"Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            }
-        }
-
-        private void menuSaveProject_Click(object sender, EventArgs e)
-        {
-            Project prj = SelectedProject;
-            if (prj != null)
-            {
-                _mainForm.DoSaveProject(prj);
             }
         }
 

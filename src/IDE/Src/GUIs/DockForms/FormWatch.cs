@@ -13,7 +13,6 @@ namespace IDE.Src.GUIs.DockForms
         private DataGridView gridWatch;
         private DataGridViewTextBoxColumn columnAddr;
         private DataGridViewTextBoxColumn columnValue;
-        private DataGridViewTextBoxColumn columnDec;
         #endregion
 
         #region 构造函数
@@ -28,19 +27,15 @@ namespace IDE.Src.GUIs.DockForms
             this.gridWatch = new DataGridView();
             this.columnAddr = new DataGridViewTextBoxColumn();
             this.columnValue = new DataGridViewTextBoxColumn();
-            this.columnDec = new DataGridViewTextBoxColumn();
             ((System.ComponentModel.ISupportInitialize)(this.gridWatch)).BeginInit();
             this.SuspendLayout();
 
             this.columnAddr.HeaderText = "地址(Hex)";
             this.columnAddr.Width = 90;
             this.columnValue.HeaderText = "值(Hex)";
-            this.columnValue.Width = 70;
-            this.columnDec.HeaderText = "值(Dec)";
-            this.columnDec.ReadOnly = true;
-            this.columnDec.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+            this.columnValue.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
 
-            this.gridWatch.Columns.AddRange(new DataGridViewColumn[] { this.columnAddr, this.columnValue, this.columnDec });
+            this.gridWatch.Columns.AddRange(new DataGridViewColumn[] { this.columnAddr, this.columnValue });
             this.gridWatch.Dock = DockStyle.Fill;
             //最后一行用来输入新的地址，Delete键删除选中的行
             this.gridWatch.AllowUserToAddRows = true;
@@ -79,7 +74,6 @@ namespace IDE.Src.GUIs.DockForms
         private void UpdateRow(DataGridViewRow row)
         {
             string hex = "";
-            string dec = "";
             int addr;
             if (!TryParseHex(Convert.ToString(row.Cells[columnAddr.Index].Value), out addr))
             {
@@ -91,7 +85,6 @@ namespace IDE.Src.GUIs.DockForms
                 if (addr < data.Length)
                 {
                     hex = data[addr].ToString("X2");
-                    dec = data[addr].ToString();
                 }
                 else
                 {
@@ -101,10 +94,6 @@ namespace IDE.Src.GUIs.DockForms
             if (!hex.Equals(row.Cells[columnValue.Index].Value))
             {
                 row.Cells[columnValue.Index].Value = hex;
-            }
-            if (!dec.Equals(row.Cells[columnDec.Index].Value))
-            {
-                row.Cells[columnDec.Index].Value = dec;
             }
         }
         #endregion
