@@ -74,22 +74,45 @@ namespace IDE.Src
                     }
                     for (int b = 0; b < item.Width; b++)
                     {
-                        // 多个偏移时第b位放在第b个偏移处,否则从偏移开始连续存放
-                        int pos = item.Offset.Count > 1 ? (b < item.Offset.Count ? item.Offset[b] : -1) : item.Offset[0] + b;
+                        int pos = GetConfigBitPosition(item, b);
                         if (pos >= 0 && ((value >> b) & 1) != 0)
                         {
                             words[item.ConfigIndex] |= (uint)1 << pos;
                         }
                     }
                 }
-                foreach (ConfigWord cw in ConfigWordList)
-                {
-                    if (cw.Index >= 0 && cw.Index < words.Length)
-                    {
-                        words[cw.Index] = (words[cw.Index] & (uint)cw.AndValue) | (uint)cw.OrValue;
-                    }
-                }
+                ApplyConfigWords(words);
                 return words;
+            }
+        }
+
+        /// <summary>
+        /// 配置项第b位在配置字中的位置: 一个偏移时从偏移开始连续存放,多个偏移时第b位在第b个偏移处;没有时为-1
+        /// </summary>
+        public static int GetConfigBitPosition(ConfigWordItem item, int b)
+        {
+            if (item.Offset.Count == 0)
+            {
+                return -1;
+            }
+            if (item.Offset.Count == 1)
+            {
+                return item.Offset[0] + b;
+            }
+            return (b < item.Offset.Count) ? item.Offset[b] : -1;
+        }
+
+        /// <summary>
+        /// 按芯片的config-word修正配置字: (word &amp; AndValue) | OrValue
+        /// </summary>
+        public void ApplyConfigWords(uint[] words)
+        {
+            foreach (ConfigWord cw in ConfigWordList)
+            {
+                if (cw.Index >= 0 && cw.Index < words.Length)
+                {
+                    words[cw.Index] = (words[cw.Index] & (uint)cw.AndValue) | (uint)cw.OrValue;
+                }
             }
         }
         #endregion

@@ -137,7 +137,7 @@ namespace IDE.Src.GUIs
                 }
                 for (int b = 0; b < item.Width; b++)
                 {
-                    int pos = GetBitPosition(item, b);
+                    int pos = Chip.GetConfigBitPosition(item, b);
                     if (pos < 0 || pos >= 32)
                     {
                         continue;
@@ -150,34 +150,12 @@ namespace IDE.Src.GUIs
                     }
                 }
             }
-            foreach (ConfigWord cw in CurProject.CurChip.ConfigWordList)
-            {
-                if (cw.Index >= 0 && cw.Index < words.Length)
-                {
-                    words[cw.Index] = (words[cw.Index] & (uint)cw.AndValue) | (uint)cw.OrValue;
-                }
-            }
+            CurProject.CurChip.ApplyConfigWords(words);
             return words;
         }
         #endregion
 
         #region 私有方法
-        /// <summary>
-        /// 配置项第b位在配置字中的位置: 一个偏移时从偏移开始连续存放,多个偏移时第b位在第b个偏移处;没有时为-1
-        /// </summary>
-        private static int GetBitPosition(ConfigWordItem item, int b)
-        {
-            if (item.Offset.Count == 0)
-            {
-                return -1;
-            }
-            if (item.Offset.Count == 1)
-            {
-                return item.Offset[0] + b;
-            }
-            return (b < item.Offset.Count) ? item.Offset[b] : -1;
-        }
-
         /// <summary>
         /// 从配置字中取出配置项的值
         /// </summary>
@@ -190,7 +168,7 @@ namespace IDE.Src.GUIs
             }
             for (int b = 0; b < item.Width; b++)
             {
-                int pos = GetBitPosition(item, b);
+                int pos = Chip.GetConfigBitPosition(item, b);
                 if (pos >= 0 && pos < 32 && ((words[item.ConfigIndex] >> pos) & 1) != 0)
                 {
                     value |= (uint)1 << b;
