@@ -1017,6 +1017,7 @@ namespace IDE
             // 
             this.toolStripTextBoxFind.Name = "toolStripTextBoxFind";
             resources.ApplyResources(this.toolStripTextBoxFind, "toolStripTextBoxFind");
+            this.toolStripTextBoxFind.TextBox.MinimumSize = this.toolStripTextBoxFind.Size;     //Mono按文本框的首选宽度排列工具条，保持资源里的宽度
             // 
             // toolStripButtonFoundPrev
             // 

@@ -367,7 +367,7 @@ namespace ZGuiDoc
 
         public void DoSelectAll()
         {
-            textBox.SelectAll();
+            textBox.Select(0, curText.Length);        //Mono的SelectAll在光标位于末尾的空行时什么也不选
         }
 
         public void Undo()

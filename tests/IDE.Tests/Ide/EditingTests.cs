@@ -113,6 +113,22 @@ namespace IDE.Tests.Ide
         }
 
         [Fact]
+        public void SelectAllAndDeleteOnALongScrolledDocument()
+        {
+            if (IdeProcess.RunsElsewhere(this)) return;
+            string text = string.Concat(Enumerable.Range(1, 42).Select(i => "int v" + i + ";\n"));
+            Open(Make("long.c", text));
+            Ide.Run(() => Editor.Select(text.Length, 0));      // the caret at the end, after the last line break
+            Click("menuEditSelectAll");
+            Assert.Equal("0:" + text, Selected());
+            Ide.Run(() => Editor.GotoLine(42, 0));             // scrolled to the end
+            Click("menuEditSelectAll", "menuEditDelete");
+            Assert.Equal("", Text());
+            Click("menuEditUndo");
+            Assert.Equal(text, Text());
+        }
+
+        [Fact]
         public void CommentAndUncommentUseTheMarkerOfTheFilesLanguage()
         {
             if (IdeProcess.RunsElsewhere(this)) return;
@@ -158,6 +174,7 @@ namespace IDE.Tests.Ide
         {
             if (IdeProcess.RunsElsewhere(this)) return;
             Open(Make("bar.c", "x = 1;\ny = x;\nz = x;\n"));
+            Assert.Equal(100, Ide.Run(() => Ide.Get<ToolStripTextBox>("toolStripTextBoxFind").TextBox.Width));
             Ide.Run(() => Ide.Get<ToolStripTextBox>("toolStripTextBoxFind").Text = "x");
             Click("toolStripButtonNext", "toolStripButtonNext");
             Assert.Equal("11:x", Selected());
