@@ -126,7 +126,6 @@ namespace IDE
             DebugerActuator.CmdReadPC = Commands.CmdReadPC;
             DebugerActuator.CmdWritePC = Commands.CmdWritePC;
             DebugerActuator.CmdQueryState = Commands.CmdQueryState;
-            DebugerActuator.CmdSetBreakpoint = Commands.CmdSetBreakpoint;
             DebugerActuator.ramReader.CmdWriteRam = Commands.CmdWriteRam;
 
             DebugerActuator.ProjectPath = DebugProject.ProjectPath;

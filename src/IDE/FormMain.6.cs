@@ -1029,7 +1029,6 @@ namespace IDE
                     Breakpoint bp = new Breakpoint();
                     bp.FilePath = "";
                     bp.Line = disLines[i];
-                    bp.Address = (uint)(disLines[i] - 1);
                     disList.Add(bp);
                 }
 

@@ -22,7 +22,6 @@ namespace DebugService
         public UsbCommand CmdReadPC { get; set; }
         public UsbCommand CmdWritePC { get; set; }
         public UsbCommand CmdQueryState { get; set; }
-        public UsbCommand CmdSetBreakpoint { get; set; }
         public List<UsbCommand> ReadDataCommandList { get; set; }   // 每次停下后读取的数据命令
         #endregion
 
@@ -187,7 +186,6 @@ namespace DebugService
                 uint addr;
                 if (GetLineAddress(bp.FilePath, bp.Line, out addr))
                 {
-                    bp.Address = addr;
                     addrs.Add(addr);
                 }
             }

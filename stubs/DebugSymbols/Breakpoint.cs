@@ -2,12 +2,11 @@
 namespace DebugSymbols
 {
     /// <summary>
-    /// 断点: 源文件 (或反汇编) 行, 以及映射到的代码地址
+    /// 断点: 源文件 (或反汇编) 行
     /// </summary>
     public class Breakpoint
     {
         public string FilePath { get; set; }
         public int Line { get; set; }           // 从 1 开始
-        public uint Address { get; set; }
     }
 }

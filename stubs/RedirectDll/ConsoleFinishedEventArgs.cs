@@ -10,15 +10,9 @@ namespace RedirectDll
         /// </summary>
         public bool Success { get; private set; }
 
-        /// <summary>
-        /// 最后运行的命令的返回值
-        /// </summary>
-        public int ExitCode { get; private set; }
-
-        public ConsoleFinishedEventArgs(bool success, int exitCode)
+        public ConsoleFinishedEventArgs(bool success)
         {
             Success = success;
-            ExitCode = exitCode;
         }
     }
 }

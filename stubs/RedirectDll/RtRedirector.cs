@@ -46,11 +46,9 @@ namespace RedirectDll
         private void RunAll(List<Command> commands)
         {
             bool success = true;
-            int exitCode = 0;
             foreach (Command cmd in commands)
             {
-                exitCode = RunOne(cmd);
-                if (exitCode != 0 && !cmd.IgnoreErr)
+                if (RunOne(cmd) != 0 && !cmd.IgnoreErr)
                 {
                     success = false;
                     break;
@@ -59,7 +57,7 @@ namespace RedirectDll
             Running = false;
             if (OnFinishedAll != null)
             {
-                OnFinishedAll(this, new ConsoleFinishedEventArgs(success, exitCode));
+                OnFinishedAll(this, new ConsoleFinishedEventArgs(success));
             }
         }
 

@@ -140,15 +140,6 @@ namespace ZDockManager
             }
         }
 
-        public void SetDocumentTitle(Control doc, string title)
-        {
-            TabPage page = FindDocumentPage(doc);
-            if (page != null)
-            {
-                page.Text = title;
-            }
-        }
-
         private TabPage FindDocumentPage(Control doc)
         {
             foreach (TabPage page in _documentTabs.TabPages)

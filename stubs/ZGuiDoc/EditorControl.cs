@@ -227,16 +227,6 @@ namespace ZGuiDoc
             }
         }
 
-        public bool CanUndo
-        {
-            get { return undoStack.Count > 0; }
-        }
-
-        public bool CanRedo
-        {
-            get { return redoStack.Count > 0; }
-        }
-
         public int SelectionStart
         {
             get { return textBox.SelectionStart; }

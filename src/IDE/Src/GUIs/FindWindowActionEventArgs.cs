@@ -10,9 +10,6 @@ namespace IDE.Src.GUIs
         public string Action { get; set; }
         public SearchParam Param { get; set; }
 
-        public FindWindowActionEventArgs()
-        {
-        }
         public FindWindowActionEventArgs(string action, SearchParam param)
         {
             Action = action;
