@@ -554,14 +554,18 @@ namespace IDE
             DoAddFile();
         }
 
+        private void menuProjectAddFolder_Click(object sender, EventArgs e)
+        {
+            DoAddFolder(PrjManager.CurProject);
+        }
+
         /// <summary>
         /// 把项目文件夹下的一个子目录作为文件夹加到项目中
         /// </summary>
-        private void menuProjectAddFolder_Click(object sender, EventArgs e)
+        public void DoAddFolder(Project prj)
         {
             try
             {
-                Project prj = PrjManager.CurProject;
                 if (prj == null)
                 {
                     throw (new Exception(@"请打开项目后再操作"));

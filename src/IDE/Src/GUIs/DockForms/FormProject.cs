@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Microsoft.WindowsAPICodePack.Dialogs;
 
 namespace IDE.Src.GUIs.DockForms
 {
@@ -358,29 +357,7 @@ namespace IDE.Src.GUIs.DockForms
 
         private void menuAddFolder_Click(object sender, EventArgs e)
         {
-            try
-            {
-                Project prj = SelectedProject;
-                if (prj == null)
-                {
-                    return;
-                }
-                CommonOpenFileDialog dlg = new CommonOpenFileDialog();
-                dlg.IsFolderPicker = true;
-                dlg.Title = "选择要添加的文件夹";
-                dlg.InitialDirectory = Path.GetDirectoryName(prj.ProjectPath);
-                if (dlg.ShowDialog() == CommonFileDialogResult.Ok)
-                {
-                    prj.AddFolder(dlg.FileName, prj.GetFileManager(prj.RootFolder));
-                    prj.Changed(true);
-                    RebuildTree();
-                }
-            }
-            catch (Exception ex)
-            {
-                IDEGlobal.ErrorOutput(ex.Message + ex.StackTrace);
-                MessageBox.Show(ex.Message, @"Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            }
+            _mainForm.DoAddFolder(SelectedProject);
         }
 
         private void menuCloseProject_Click(object sender, EventArgs e)
