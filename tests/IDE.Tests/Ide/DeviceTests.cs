@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -205,25 +206,37 @@ namespace IDE.Tests.Ide
             Assert.Equal(1, Dialogs.Pending);
         }
 
+        /// <summary>Runs a program; returns its output.</summary>
+        private static string Output(string program, string args)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo(program, args) { UseShellExecute = false, RedirectStandardOutput = true };
+            return Process.Start(psi).StandardOutput.ReadToEnd().Trim();
+        }
+
         [Fact]
         public void OpenWriterStartsTheWriterOrSaysItIsNotInstalled()
         {
             if (IdeProcess.RunsElsewhere(this)) return;
-            string exe = Folder("Writer/Writer.exe"), started = Folder("Writer/started.txt");
-            Assert.Equal("没有找到烧录软件:" + exe, Message("toolStripButtonOpenWriter"));
-            Directory.CreateDirectory(Folder("Writer"));
+            string exe = Folder("Writer/Writer.exe"), pid = "";
+            Ide.Click("toolStripButtonOpenWriter");
+            Ide.WaitFor(() => (pid = Output("pgrep", "-f \"" + exe + "\"")).Length > 0);
             try
             {
-                File.WriteAllText(exe, "#!/bin/sh\npwd > started.txt\n");
-                System.Diagnostics.Process.Start("chmod", "+x \"" + exe + "\"").WaitForExit();
-                Ide.Click("toolStripButtonOpenWriter");
-                Ide.WaitFor(() => File.Exists(started) && File.ReadAllText(started).Length > 0);
-                Assert.Equal(Folder("Writer"), File.ReadAllText(started).Trim());
-                Assert.Single(Dialogs.Seen);
+                Assert.Equal(Folder("Writer"), Output("readlink", "/proc/" + pid + "/cwd"));
+                Assert.Empty(Dialogs.Seen);
             }
             finally
             {
-                Directory.Delete(Folder("Writer"), true);
+                Process.GetProcessById(int.Parse(pid)).Kill();
+            }
+            Directory.Move(Folder("Writer"), Folder("Writer.away"));
+            try
+            {
+                Assert.Equal("没有找到烧录软件:" + exe, Message("toolStripButtonOpenWriter"));
+            }
+            finally
+            {
+                Directory.Move(Folder("Writer.away"), Folder("Writer"));
             }
         }
 

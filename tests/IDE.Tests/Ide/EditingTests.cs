@@ -249,11 +249,11 @@ namespace IDE.Tests.Ide
         {
             if (IdeProcess.RunsElsewhere(this)) return;
             string manuals = null, about = null;
-            Dialogs.Expect(Dialogs.Form<FormManuals>(d => manuals = F<Label>(d, "labelInfo").Text, DialogResult.Cancel));
+            Dialogs.Expect(Dialogs.Form<FormManuals>(d => manuals = F<ListBox>(d, "listManuals").Items[0] + "", DialogResult.Cancel));
             Click("helpToolStripMenuItem");
             Dialogs.Expect(Dialogs.Form<AboutBox>(d => about = F<Label>(d, "labelVersion").Text));
             Click("menuHelpAbout");
-            Assert.NotNull(manuals);
+            Assert.Equal("placeholder-manual.txt", manuals);
             Assert.StartsWith("版本 ", about);
         }
 
