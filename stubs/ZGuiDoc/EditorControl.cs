@@ -54,6 +54,15 @@ namespace ZGuiDoc
                 return base.ProcessCmdKey(ref msg, keyData);
             }
 
+            /// <summary>
+            /// 点击时取得焦点：主窗体没有焦点时（如对话框关闭后）Mono点击只改变ActiveControl，不给文本框焦点
+            /// </summary>
+            protected override void OnMouseDown(MouseEventArgs e)
+            {
+                Focus();
+                base.OnMouseDown(e);
+            }
+
             protected override void OnGotFocus(EventArgs e)
             {
                 base.OnGotFocus(e);

@@ -79,14 +79,18 @@ namespace IDE.Tests.Ide
             Ide.Run(() => { grid.CurrentCell = grid.Rows[row].Cells[column]; grid.BeginEdit(true); grid.EditingControl.Text = text; grid.EndEdit(); });
         }
 
-        private static void ClickIconBar(EditorControl editor, int line)
+        /// <summary>A left click on a line of an editor's icon bar or text box, sent as the window system sends it.</summary>
+        private static void ClickLine(EditorControl editor, string part, int line)
         {
             Ide.Run(() =>
             {
                 object[] v = new object[3];     // first visible line, its y, line height
                 typeof(EditorControl).GetMethod("GetVisibleLines", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, v);
-                typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Dialogs.Field(editor, "iconBar"),
-                    new object[] { new MouseEventArgs(MouseButtons.Left, 1, 4, (int)v[1] + (line - (int)v[0]) * (int)v[2] + (int)v[2] / 2, 0) });
+                Control c = (Control)Dialogs.Field(editor, part);
+                System.IntPtr pos = (System.IntPtr)(((int)v[1] + (line - (int)v[0]) * (int)v[2] + (int)v[2] / 2) << 16 | 4);
+                MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+                wndProc.Invoke(c, new object[] { Message.Create(c.Handle, 0x0201, (System.IntPtr)1, pos) });      // WM_LBUTTONDOWN
+                wndProc.Invoke(c, new object[] { Message.Create(c.Handle, 0x0202, System.IntPtr.Zero, pos) });    // WM_LBUTTONUP
             });
         }
 
@@ -217,25 +221,24 @@ namespace IDE.Tests.Ide
             Download("menuDebugStartDebug");
             EditorControl dis = Disassembly;
             Assert.Equal("0001  2005", Ide.Run(() => dis.Lines[1]));
-            Ide.Run(() => dis.Focus());                 // the user clicks into the disassembly window
+            ClickLine(dis, "textBox", 4);               // the user clicks on the line of address 3
             Ide.WaitFor(() => Program.IsDisassemblyDebuger, 5000);
-            Ide.Click("menuDebugStepIn");
-            AssertPC(doc, 8, 1);
-            Ide.Run(() => dis.GotoLine(4, 0));
             Ide.Click("menuDebugRunToCursor");
             AssertPC(doc, 10, 3);
-            ClickIconBar(dis, 6);                       // address 5, while debugging
+            Ide.Click("menuDebugStepIn");
+            AssertPC(doc, 11, 4);
+            ClickLine(dis, "iconBar", 6);               // address 5, while debugging
             Assert.Equal(new[] { 6 }, Ide.Run(() => dis.GetMarkedLines(LineMark.Breakpoint).ToArray()));
             Assert.Equal(new uint[] { 5 }, Device.Breakpoints);
             Ide.Click("menuDebugRun");
             AssertPC(doc, 3, 5);
-            ClickIconBar(dis, 6);
+            ClickLine(dis, "iconBar", 6);
             Assert.Empty(Device.Breakpoints);
             Ide.Click("menuDebugRun");
             Ide.Click("toolStripButtonPause");
             Assert.False(Device.Running);
             // back in the source document the commands follow the source
-            Ide.Run(() => { Ide.Main.DocFormManager.ShowDocument(main); doc.Editor.Focus(); });
+            ClickLine(doc.Editor, "textBox", 1);
             Ide.WaitFor(() => !Program.IsDisassemblyDebuger, 5000);
             Ide.Click("menuDebugReset");
             AssertPC(doc, 7, 0);
