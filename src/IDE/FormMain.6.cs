@@ -248,6 +248,17 @@ namespace IDE
             CloseCurrentProject();
         }
 
+        /// <summary>
+        /// 关闭当前文档 (同关闭文档页, 修改过的先询问保存)
+        /// </summary>
+        private void menuFileCloseFile_Click(object sender, EventArgs e)
+        {
+            if (ActivateDocumentForm != null)
+            {
+                ActivateDocumentForm.Close();
+            }
+        }
+
         private void saveToolStripMenuItem_Click(object sender, EventArgs e)
         {
             DoSaveDocument();

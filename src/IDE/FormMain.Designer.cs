@@ -262,6 +262,7 @@ namespace IDE
             // 
             this.menuFileCloseFile.Name = "menuFileCloseFile";
             resources.ApplyResources(this.menuFileCloseFile, "menuFileCloseFile");
+            this.menuFileCloseFile.Click += new System.EventHandler(this.menuFileCloseFile_Click);
             // 
             // toolStripMenuItem2
             // 

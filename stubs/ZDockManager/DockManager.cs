@@ -165,8 +165,9 @@ namespace ZDockManager
                 int index = _documentTabs.SelectedIndex;
                 _documentTabs.SelectedIndex = index > 0 ? index - 1 : 1;
             }
-            _documentTabs.TabPages.Remove(page);
+            // 先从页中移除文档（焦点在文档中时，Mono移除最后一页会把焦点交给已没有页的TabControl而出错）
             page.Controls.Remove(doc);
+            _documentTabs.TabPages.Remove(page);
             page.Dispose();
             CheckActiveDocument();
         }

@@ -110,6 +110,11 @@ namespace IDE.Tests.Ide
             Click("toolStripButtonUndo");
             Assert.Equal("int a;\nint \nint a;", Text());
             Assert.Equal("edit.c*", Ide.Run(() => Ide.Main.ActivateDocumentForm.Text));
+            // File > Close File on the last tab, the caret in it
+            Ide.Run(() => Editor.Focus());
+            Dialogs.Expect(Dialogs.Answer(DialogResult.No));
+            Click("menuFileCloseFile");
+            Assert.True(EditEnabled(false));
         }
 
         [Fact]

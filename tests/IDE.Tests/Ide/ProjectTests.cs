@@ -166,10 +166,11 @@ namespace IDE.Tests.Ide
             Assert.Equal("sub", Xml(prj, "/project/folder/folder/@name"));
             Assert.EndsWith("a.c", Xml(prj, "/project/folder/file[2]"));
 
-            // closing a changed file asks; No keeps the file as it was
+            // File > Close File closes the active file, a changed one after asking; No keeps the file as it was
+            Click("menuFileOpenFile", a);
             Edit(a, "int a3;");
             Dialogs.Expect(Dialogs.Answer(DialogResult.No));
-            Ide.Run(() => Doc(a).Close());
+            Ide.Click("menuFileCloseFile");
             Assert.Contains("已修改", Dialogs.LastMessage);
             Assert.Null(Doc(a));
             Assert.Equal("int a2;", File.ReadAllText(a));
