@@ -524,7 +524,11 @@ namespace IDE
             projectPropertyDlg.SetProjectInformation(prj.ToString());
             projectPropertyDlg.ShowDialog();
         }
-        public void DoChangeChip(Project prj)
+        /// <summary>
+        /// Without setCodeOption only the chip changes: Project Settings (DoProjectSettings) sets the
+        /// configuration words once its dialog has closed.
+        /// </summary>
+        public void DoChangeChip(Project prj, bool setCodeOption = true)
         {
             try
             {
@@ -561,7 +565,7 @@ namespace IDE
                         }
                     }
                 }
-                if (changed)
+                if (changed && setCodeOption)
                 {
                     // After a chip change, the configuration words start from that chip's defaults
                     // before the user edits them.

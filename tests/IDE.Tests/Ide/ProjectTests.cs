@@ -187,7 +187,8 @@ namespace IDE.Tests.Ide
             string prj = NewProject("opt"), main = W("opt", "main.c"), read = null;
             // FOSC = RC, WDTE = ON, CP = ON: 0x07 | 0x3F78
             string[] options = { "RC", "ON", "ON" };
-            Dialogs.Expect(Dialogs.Form<FormSetCodeOption>(d => { for (int i = 0; i < 3; i++) F<List<ComboBox>>(d, "_valueBoxes")[i].SelectedItem = options[i]; }));
+            Func<Form, bool> setOptions = Dialogs.Form<FormSetCodeOption>(d => { for (int i = 0; i < 3; i++) F<List<ComboBox>>(d, "_valueBoxes")[i].SelectedItem = options[i]; });
+            Dialogs.Expect(setOptions);
             Ide.Click("menuProjectSetCodeOption");
             Assert.Equal("配置已保存", Dialogs.LastMessage);
             Dialogs.Expect(Dialogs.Form<FormProjectSettings>(d =>
@@ -228,6 +229,16 @@ namespace IDE.Tests.Ide
                 Assert.Equal("opt [EMU8F064],main.c", Tree());
                 Ide.Click("menuProjectSaveProject");
                 Assert.Equal("EMU8F064", Xml(prj, "/project/chip"));
+
+                // changed back in Project Settings, which is then closed: the options of the first configuration dialog stay
+                // (a second one gets cancelled)
+                Dialogs.Default = f => f is FormSetCodeOption && (f.DialogResult = DialogResult.Cancel) == DialogResult.Cancel;
+                Dialogs.Expect(f => f is FormProjectSettings && f.BeginInvoke(new Action(() => { F<Button>(f, "buttonChangeChip").PerformClick(); f.Close(); })) != null);
+                Dialogs.Expect(Dialogs.Form<FormChooseChip>(d => F<ListBox>(d, "listChips").SelectedItem = "EMU8F100"));
+                Dialogs.Expect(setOptions);
+                Ide.Click("menuProjectSettings");
+                Ide.Click("menuProjectSaveProject");
+                Assert.Equal("EMU8F100|3f7f", Xml(prj, "/project/chip") + "|" + Xml(prj, "/project/config-values").Substring(0, 4));
             }
             finally
             {

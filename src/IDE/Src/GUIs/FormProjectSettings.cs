@@ -176,11 +176,11 @@ namespace IDE.Src.GUIs
 
         #region 事件处理
         /// <summary>
-        /// 更改芯片立即生效 (取消不会恢复)
+        /// 更改芯片立即生效 (取消不会恢复), 配置字在对话框关闭后设置
         /// </summary>
         private void buttonChangeChip_Click(object sender, EventArgs e)
         {
-            _mainForm.DoChangeChip(_project);
+            _mainForm.DoChangeChip(_project, false);
             textChip.Text = _project.CurChip.Name;
         }
 
