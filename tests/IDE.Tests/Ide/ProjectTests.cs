@@ -76,6 +76,7 @@ namespace IDE.Tests.Ide
             string path = NewProject("demo");
             Assert.Equal("EMU8F100", Xml(path, "/project/chip"));
             Assert.StartsWith("3ffa ", Xml(path, "/project/config-values"));
+            Assert.Equal(Project.DEFAULT_CONFIG, Xml(path, "/project/compile-config"));
             Assert.Equal("demo [EMU8F100],main.c", Tree());
             Assert.Equal(path, Cur);
             Assert.Contains(path, Ide.Run(() => Ide.Main.Text));

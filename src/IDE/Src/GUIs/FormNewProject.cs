@@ -141,6 +141,7 @@ namespace IDE.Src.GUIs
             prj.CurFileManager.DiskDirectory = dir;
             prj.OnChipChanged(ChipLoader.LoadChip(comboChip.SelectedItem.ToString()));
             prj.ConfigValues = prj.CurChip.DefautlConfigWord;
+            prj.Configuration = Project.DEFAULT_CONFIG;
 
             string mainFile = Path.Combine(dir, radioAsm.Checked ? "main.asm" : "main.c");
             IDEDocument doc = new IDEDocument(mainFile);
