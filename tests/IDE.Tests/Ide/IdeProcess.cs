@@ -36,15 +36,15 @@ namespace IDE.Tests.Ide
             using (Process p = Process.Start(psi))
             {
                 System.Threading.Tasks.Task<string> err = p.StandardError.ReadToEndAsync();
-                string output = p.StandardOutput.ReadToEnd();
+                System.Threading.Tasks.Task<string> output = p.StandardOutput.ReadToEndAsync();
                 if (!p.WaitForExit(240000))
                 {
                     p.Kill();
-                    throw new Exception("the test's IDE process did not end in time\n" + output);
+                    throw new Exception("the test's IDE process did not end in time\n" + output.Result);
                 }
                 if (p.ExitCode != 0)
                 {
-                    throw new Exception(string.Format("{0}.{1} failed in its IDE process:\n{2}\n{3}", test.GetType().Name, method, output, err.Result));
+                    throw new Exception(string.Format("{0}.{1} failed in its IDE process:\n{2}\n{3}", test.GetType().Name, method, output.Result, err.Result));
                 }
             }
             return true;
