@@ -123,5 +123,22 @@ namespace IDE
             }
             return Encoding.ASCII.GetString(data, 0, length);
         }
+
+        /// <summary>
+        /// 选择文件夹填入文本框（文本框中已有的文件夹作为起点）
+        /// </summary>
+        public static void BrowseFolder(TextBox box, string description)
+        {
+            FolderBrowserDialog dlg = new FolderBrowserDialog();
+            dlg.Description = description;
+            if (Directory.Exists(box.Text))
+            {
+                dlg.SelectedPath = box.Text;
+            }
+            if (dlg.ShowDialog() == DialogResult.OK)
+            {
+                box.Text = dlg.SelectedPath;
+            }
+        }
     }
 }

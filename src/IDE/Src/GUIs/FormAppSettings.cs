@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
 
 namespace IDE.Src.GUIs
@@ -200,16 +199,7 @@ namespace IDE.Src.GUIs
         #region 事件处理
         private void buttonBrowsePicc_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog dlg = new FolderBrowserDialog();
-            dlg.Description = "选择PICC编译器文件夹";
-            if (Directory.Exists(textPiccPath.Text))
-            {
-                dlg.SelectedPath = textPiccPath.Text;
-            }
-            if (dlg.ShowDialog() == DialogResult.OK)
-            {
-                textPiccPath.Text = dlg.SelectedPath;
-            }
+            IDEGlobal.BrowseFolder(textPiccPath, "选择PICC编译器文件夹");
         }
 
         private void buttonFont_Click(object sender, EventArgs e)

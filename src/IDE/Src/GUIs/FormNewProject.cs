@@ -154,16 +154,7 @@ namespace IDE.Src.GUIs
         #region 事件处理
         private void buttonBrowse_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog dlg = new FolderBrowserDialog();
-            dlg.Description = "选择项目位置";
-            if (Directory.Exists(textFolder.Text))
-            {
-                dlg.SelectedPath = textFolder.Text;
-            }
-            if (dlg.ShowDialog() == DialogResult.OK)
-            {
-                textFolder.Text = dlg.SelectedPath;
-            }
+            IDEGlobal.BrowseFolder(textFolder, "选择项目位置");
         }
 
         private void buttonOK_Click(object sender, EventArgs e)
