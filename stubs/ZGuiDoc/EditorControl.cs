@@ -562,7 +562,9 @@ namespace ZGuiDoc
             bool readOnly = textBox.ReadOnly;
             suppressTextEvent = true;
             textBox.ReadOnly = false;
-            // Mono的RichTextBox替换多行选区时会丢掉或留下文字，整段文本一起换
+            // Mono的RichTextBox替换多行选区时会丢掉或留下文字，整段文本一起换；
+            // 换之前先取消选区，否则文本变短后Mono滚动时还会读旧选区里已经不存在的行
+            textBox.Select(start, 0);
             textBox.Text = curText.Substring(0, start) + text + curText.Substring(start + length);
             textBox.Select(start + text.Length, 0);
             textBox.ScrollToCaret();

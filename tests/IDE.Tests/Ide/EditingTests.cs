@@ -118,7 +118,7 @@ namespace IDE.Tests.Ide
         }
 
         [Fact]
-        public void SelectAllAndDeleteOnALongScrolledDocument()
+        public void SelectAllDeleteAndCutLinesOnALongScrolledDocument()
         {
             if (IdeProcess.RunsElsewhere(this)) return;
             string text = string.Concat(Enumerable.Range(1, 42).Select(i => "int v" + i + ";\n"));
@@ -129,6 +129,13 @@ namespace IDE.Tests.Ide
             Ide.Run(() => Editor.GotoLine(42, 0));             // scrolled to the end
             Click("menuEditSelectAll", "menuEditDelete");
             Assert.Equal("", Text());
+            Click("menuEditUndo");
+            Assert.Equal(text, Text());
+            // three lines cut while the view is scrolled to the end and the editor has the focus
+            Ide.Run(() => { Editor.Focus(); Editor.GotoLine(42, 0); });
+            Select("int v33;\nint v34;\nint v35;\n");
+            Click("menuEditCut");
+            Assert.Equal(text.Replace("int v33;\nint v34;\nint v35;\n", ""), Text());
             Click("menuEditUndo");
             Assert.Equal(text, Text());
         }
