@@ -134,10 +134,9 @@ namespace IDE
         /// </summary>
         public static UsbCommand CmdAckOK = new UsbCommand(0x02, Commands.CMD_ID_ACK_OK, "OK");
         /// <summary>
-        /// NG is built with id 0x01, the same id as OK, not CMD_ID_ACK_NG (0x02); code that tells
-        /// OK from NG by id alone cannot separate these two instances.
+        /// The NG acknowledgement carries CMD_ID_ACK_NG (0x02), so it is told from OK by its id.
         /// </summary>
-        public static UsbCommand CmdAckNG = new UsbCommand(0x02, 0x01, "NG");
+        public static UsbCommand CmdAckNG = new UsbCommand(0x02, Commands.CMD_ID_ACK_NG, "NG");
 
         /// <summary>
         /// Data-packet descriptors keyed by the DAT_TYPE tags; the EEPROM entry uses the literal

@@ -329,6 +329,25 @@ namespace IDE
         }
 
         /// <summary>
+        /// 比较版本文本 (如 "V9.0" 与 "V10.0"): 各段按数字比较, 不是数字的段按文本比较
+        /// </summary>
+        private static int CompareVersion(string a, string b)
+        {
+            string[] x = a.Trim().ToLower().TrimStart('v').Split('.');
+            string[] y = b.Trim().ToLower().TrimStart('v').Split('.');
+            for (int i = 0; i < x.Length && i < y.Length; i++)
+            {
+                int m, n;
+                int result = int.TryParse(x[i], out m) && int.TryParse(y[i], out n) ? m.CompareTo(n) : x[i].CompareTo(y[i]);
+                if (result != 0)
+                {
+                    return result;
+                }
+            }
+            return x.Length.CompareTo(y.Length);
+        }
+
+        /// <summary>
         /// 检测设备固件,如果有新的RBF或者reg文件就提示更新
         /// </summary>
         public static void CheckDeviceUpdate(Chip curChip)
@@ -379,10 +398,10 @@ namespace IDE
                     if (fileVerStr.Trim() != "" && curVerStr.Trim() != "" && minVerStr.Trim() != "")
                     {
                         // An update is offered only when the current version is older than the
-                        // file's but not below the minimum, compared case-insensitively as text,
-                        // so "v10.0" sorts before "v9.0".
-                        if (curVerStr.Trim().ToLower().CompareTo(fileVerStr.Trim().ToLower()) < 0 &&
-                           curVerStr.Trim().ToLower().CompareTo(minVerStr.Trim().ToLower()) >= 0)//兼容的固件,可以自动更新
+                        // file's but not below the minimum, compared part by part as numbers,
+                        // so "V9.0" sorts before "V10.0".
+                        if (CompareVersion(curVerStr, fileVerStr) < 0 &&
+                           CompareVersion(curVerStr, minVerStr) >= 0)//兼容的固件,可以自动更新
                         {
                             // Prompts only while the setting is "true"; ticking NextTip stores
                             // "false" and suppresses later prompts.
@@ -398,8 +417,10 @@ namespace IDE
                                     Application.DoEvents();
                                     uint status = DeviceUpdateDll.HS_EmulatorGetstate();
                                     IDEGlobal.DebugOutput(string.Format("status:{0}", status));
-                                    manager.GetFirmwareCode(name + ".bin");
-                                    manager.GetAddr(name, "bin");
+                                    byte[] code = manager.GetFirmwareCode(name + ".bin");
+                                    uint addr = manager.GetAddr(name, "bin");
+                                    // 版本按版本文本比较 (上面), 不用版本字节
+                                    status = DeviceUpdateDll.HS_EmulatorUpdateMcuBin(code, addr, (uint)code.Length, (ushort)manager.GetID(name, "bin"), 0, 1);
                                     IDEGlobal.DebugOutput(string.Format("status:{0}", status));
                                     if (status != 4096)
                                     {
@@ -434,8 +455,8 @@ namespace IDE
                         string minVerStr = manager.GetMinVersionString(name, "rbf", "");
                         if (fileVerString.Trim() != "" && curVerStr.Trim() != "" && minVerStr.Trim() != "")
                         {
-                            if (curVerStr.Trim().ToLower().CompareTo(fileVerString.Trim().ToLower()) < 0 &&
-                              curVerStr.Trim().ToLower().CompareTo(minVerStr.Trim().ToLower()) >= 0)//兼容的仿真器文件
+                            if (CompareVersion(curVerStr, fileVerString) < 0 &&
+                              CompareVersion(curVerStr, minVerStr) >= 0)//兼容的仿真器文件
                             {
                                 if (AppSettingsLoader.GetProperty("simulator-update").ToLower() == "true")
                                 {
@@ -510,9 +531,9 @@ namespace IDE
                     for (int i = 0; i < binNames.Count; i++)
                     {
                         string idstr = string.Format("{0:X4}", curChip.DebugChipID);
-                        // Picks the first bin file whose name contains the chip ID as four hex
-                        // digits, compared case-insensitively.
-                        if (binNames[i].ToLower().Contains(idstr.ToLower()))
+                        // Picks the first bin file whose first name part is the chip ID as four
+                        // hex digits, compared case-insensitively.
+                        if (string.Compare(System.IO.Path.GetFileName(binNames[i]).Split('_')[0], idstr, true) == 0)
                         {
                             name = binNames[i];
                             break;
@@ -587,8 +608,8 @@ namespace IDE
                         string minVerStr = manager.GetMinVersionString(name, "rbf", "");
                         if (fileVerString.Trim() !="" && curVerStr.Trim() != "" && minVerStr.Trim() != "")
                         {
-                            if (curVerStr.Trim().ToLower().CompareTo(fileVerString.Trim().ToLower()) < 0 &&
-                              curVerStr.Trim().ToLower().CompareTo(minVerStr.Trim().ToLower()) >= 0)//兼容的仿真器文件
+                            if (CompareVersion(curVerStr, fileVerString) < 0 &&
+                              CompareVersion(curVerStr, minVerStr) >= 0)//兼容的仿真器文件
                             {
                                 if (AppSettingsLoader.GetProperty("simulator-update").ToLower() == "true")
                                 {

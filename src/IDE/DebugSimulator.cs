@@ -66,7 +66,7 @@ namespace IDE
             try
             {
                 // The long timeout is set only for this command, and ResetParameters restores the
-                // defaults afterward. If SendForAck throws, the reset is skipped.
+                // defaults afterward, also when SendForAck throws.
                 UsbHID.SetReadTimeout(10000);//仿真器加此命令需要6秒才能完成
                 Commands.CmdQuerySimulatorType.SendForAck();
                 UsbHID.ResetParameters();
@@ -83,6 +83,7 @@ namespace IDE
             }
             catch (Exception)
             {
+                UsbHID.ResetParameters();
             }
             return type;
         }
@@ -107,6 +108,7 @@ namespace IDE
             }
             catch (Exception)
             {
+                UsbHID.ResetParameters();
             }
             return ver;
         }

@@ -42,7 +42,7 @@ namespace IDE.Src
 
 
         /// <summary>
-        /// Same lookup keyed by id; the id is written in decimal here.
+        /// Same lookup keyed by id; the id is written as hex, as GetID reads it.
         /// </summary>
         public string GetVersionString(int id, string type, string checkSum)
         {
@@ -50,7 +50,7 @@ namespace IDE.Src
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
-            string xpath = string.Format("/configs/file[@id='{0}' and @type='{1}']", id, type);
+            string xpath = string.Format("/configs/file[@id='{0:x2}' and @type='{1}']", id, type);
             XmlNode node = doc.SelectSingleNode(xpath);
             if (null != node)
             {
@@ -77,7 +77,7 @@ namespace IDE.Src
         }
 
         /// <summary>
-        /// Same as above, with the id written in decimal.
+        /// Same as above, with the id written as hex.
         /// </summary>
         public string GetMinVersionString(int id, string type, string checkSum)
         {
@@ -85,7 +85,7 @@ namespace IDE.Src
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
-            string xpath = string.Format("/configs/file[@id='{0}' and @type='{1}']", id, type);
+            string xpath = string.Format("/configs/file[@id='{0:x2}' and @type='{1}']", id, type);
             XmlNode node = doc.SelectSingleNode(xpath);
             if (null != node)
             {
@@ -131,7 +131,7 @@ namespace IDE.Src
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
-            string xpath = string.Format("/configs/file[@id='{0}' and @type='{1}']", id, "rbf");
+            string xpath = string.Format("/configs/file[@id='{0:x2}' and @type='{1}']", id, "rbf");
             XmlNode node = doc.SelectSingleNode(xpath);
             if (null != node)
             {
@@ -174,7 +174,7 @@ namespace IDE.Src
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
-            string xpath = string.Format("/configs/file[@id='{0}' and @type='{1}']", id, type);
+            string xpath = string.Format("/configs/file[@id='{0:x2}' and @type='{1}']", id, type);
             XmlNode node = doc.SelectSingleNode(xpath);
             UInt32 uAddr = UInt32.MaxValue;
             if (null != node)
@@ -206,8 +206,8 @@ namespace IDE.Src
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
-            // Here the id is formatted as at least two lowercase hex digits, e.g. 211 becomes
-            // "d3", unlike the decimal id lookups above.
+            // Here, as in the id lookups above, the id is formatted as at least two lowercase hex
+            // digits, e.g. 211 becomes "d3".
             string xpath = string.Format("/configs/file[@id='{0:x2}' and @type='{1}']", id, type);
             XmlNode node = doc.SelectSingleNode(xpath);
             string sName = "";
@@ -225,7 +225,7 @@ namespace IDE.Src
         {
             string file_path = Application.StartupPath + "\\firmware\\".Trim() + filename;
             byte[] code = null;
-            FileStream fs = new FileStream(file_path, FileMode.Open);
+            FileStream fs = new FileStream(file_path, FileMode.Open, FileAccess.Read);
             BinaryReader br = new BinaryReader(fs);
             code = new byte[fs.Length];
             // Relies on one Read call filling the buffer.
@@ -271,7 +271,8 @@ namespace IDE.Src
             string ID = string.Format("{0:X4}", chipID);
             for (int i = 0; i < names.Length; i++)
             {
-                if (names[i].ToLower().Contains(ID.ToLower()))
+                // the chip ID is the first part of the file name
+                if (string.Compare(Path.GetFileName(names[i]).Split('_')[0], ID, true) == 0)
                 {
                     filename = names[i];
                     break;

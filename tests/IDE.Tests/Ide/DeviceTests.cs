@@ -154,6 +154,23 @@ namespace IDE.Tests.Ide
             Assert.Equal("设备类型: 2\r\n设备版本: 1\r\n版本信息: EMU-DEV V1.0\r\n序列号: 4853454D5500000000000001", Message(Info));
         }
 
+        /// <summary>Runs step with a firmware image of this name in firmware/newbin in place of the shipped one.</summary>
+        private static void InPlaceOfTheShippedBin(string name, Action step)
+        {
+            string shipped = Directory.GetFiles(Folder("firmware/newbin")).Single(), kept = Path.Combine(Ide.Work, "s.bin"), bin = Folder("firmware/newbin/" + name);
+            File.Move(shipped, kept);
+            try
+            {
+                File.WriteAllBytes(bin, new byte[] { 1, 2, 3, 4 });
+                step();
+            }
+            finally
+            {
+                File.Delete(bin);
+                File.Move(kept, shipped);
+            }
+        }
+
         [Fact]
         public void UpdateOffersNewerFirmwareAndRemembersDontAskAgain()
         {
@@ -163,12 +180,8 @@ namespace IDE.Tests.Ide
             Assert.Empty(Dialogs.Seen);
             Assert.Contains("没有打开的项目", Message(Update));
             NewProject("up");
-            string shipped = Directory.GetFiles(Folder("firmware/newbin")).Single(), kept = Path.Combine(Ide.Work, "s.bin");
-            string newer = Folder("firmware/newbin/0201_8000_0002.bin");
-            File.Move(shipped, kept);
-            try
+            InPlaceOfTheShippedBin("0201_8000_0002.bin", () =>
             {
-                File.WriteAllBytes(newer, new byte[] { 1, 2, 3, 4 });
                 Dialogs.Expect(Dialogs.Form<FormUpdatePrompt>(d => d.NextTip = true));
                 Assert.Equal("固件检测完成", Message(Update));
                 Assert.Equal(0, Dialogs.Pending);
@@ -180,12 +193,7 @@ namespace IDE.Tests.Ide
                 Dialogs.Expect(Dialogs.Form<FormUpdatePrompt>(null, DialogResult.Cancel));
                 Assert.Equal("固件检测完成", Message(Update));
                 Assert.Equal(1, Dialogs.Pending);
-            }
-            finally
-            {
-                File.Delete(newer);
-                File.Move(kept, shipped);
-            }
+            });
         }
 
         [Fact]
@@ -193,8 +201,14 @@ namespace IDE.Tests.Ide
         {
             if (IdeProcess.RunsElsewhere(this)) return;
             NewProject("up");
-            // the emulator holds no image of the chip yet, so the shipped one is newer
-            Dialogs.Expect(Dialogs.Form<FormUpdatePrompt>(null, DialogResult.Cancel));
+            // a file whose address part, not its first part, is the chip's ID holds no image of the chip: not asked
+            InPlaceOfTheShippedBin("0100_0201_0009.bin", () =>
+            {
+                Dialogs.Expect(Dialogs.Form<FormUpdatePrompt>(null, DialogResult.Cancel));
+                Assert.Equal("固件检测完成", Message(Update));
+                Assert.Equal(1, Dialogs.Pending);
+            });
+            // the emulator holds no image of the chip yet, so the shipped one is newer (the Cancel above answers)
             Message(Update);
             Assert.Contains("<device-update>true</device-update>", File.ReadAllText(Folder("app_settings.xml")));
             Dialogs.Expect(Dialogs.Form<FormUpdatePrompt>(null));
@@ -204,6 +218,33 @@ namespace IDE.Tests.Ide
             Dialogs.Expect(Dialogs.Form<FormUpdatePrompt>(null, DialogResult.Cancel));
             Assert.Equal("固件检测完成", Message(Update));
             Assert.Equal(1, Dialogs.Pending);
+        }
+
+        [Fact]
+        public void UpdateOffersANewerSimulatorChipFileByItsVersionNumbers()
+        {
+            if (IdeProcess.RunsElsewhere(this)) return;
+            string chip = AddChip("CFG100", c => c.Replace("config-item=\"false\" config-item-id=\"0\"", "config-item=\"true\" config-item-id=\"5\""));
+            string config = Folder("firmware/update_config.xml"), shipped = File.ReadAllText(config), rbf = Folder("firmware/CFG.rbf");
+            try
+            {
+                // the simulator with this serial number holds V9.0 of the chip file; V10.0 is newer
+                File.WriteAllText(config, shipped.Replace("</configs>", "<file chip-name=\"CFG\" type=\"rbf\" id=\"05\" version=\"V10.0\" min-version=\"V2.0\">"
+                    + "<sum checksum=\"HSEMU-SIM-00000000000000000001\" version=\"V9.0\" /></file></configs>"));
+                File.WriteAllBytes(rbf, new byte[] { 1, 2, 3 });
+                NewProject("cfg", "CFG100");
+                string asked = null;
+                Dialogs.Expect(Dialogs.Form<FormUpdatePrompt>(null, DialogResult.Cancel));     // the emulator's image
+                Dialogs.Expect(Dialogs.Form<FormUpdatePrompt>(d => asked = d.Text));
+                Assert.Equal("固件检测完成", Message(Update));
+                Assert.Equal("仿真芯片更新", asked);
+            }
+            finally
+            {
+                File.WriteAllText(config, shipped);
+                File.Delete(rbf);
+                File.Delete(chip);
+            }
         }
 
         /// <summary>Runs a program; returns its output.</summary>
