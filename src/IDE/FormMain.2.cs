@@ -234,23 +234,25 @@ namespace IDE
 
                 if (sfd.ShowDialog() == DialogResult.OK)
                 {
-                    FileStream fs = new FileStream(sfd.FileName, FileMode.Create, FileAccess.Write);
-                    BinaryWriter bw = new BinaryWriter(fs);
-
-                    if (_eepromForm.EEdat != null)
+                    // using: the file is closed also when a read or write throws
+                    using (FileStream fs = new FileStream(sfd.FileName, FileMode.Create, FileAccess.Write))
+                    using (BinaryWriter bw = new BinaryWriter(fs))
                     {
-                        bw.Write(_eepromForm.EEdat);
+                        if (_eepromForm.EEdat != null)
+                        {
+                            bw.Write(_eepromForm.EEdat);
+                        }
+                        else
+                        {
+                            //重新读文件
+                            uint[] dat = new uint[PrjManager.CurProject.CurChip.EEPROM.Size];
+                            ReadEEPROM(curChip, dat);
+                            _eepromForm.UpdateView(dat);
+                            bw.Write(_eepromForm.EEdat); 
+                        }
+                        bw.Close();
+                        fs.Close();
                     }
-                    else
-                    {
-                        //重新读文件
-                        uint[] dat = new uint[PrjManager.CurProject.CurChip.EEPROM.Size];
-                        ReadEEPROM(curChip, dat);
-                        _eepromForm.UpdateView(dat);
-                        bw.Write(_eepromForm.EEdat); 
-                    }
-                    bw.Close();
-                    fs.Close();
                     MessageForm.ShowOutputString("\r\nEEPROM数据导出成功");
                     MessageBox.Show("EEPROM数据导出成功", "Message", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }

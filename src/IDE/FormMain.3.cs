@@ -130,8 +130,7 @@ namespace IDE
             // 右
             // 变量窗口
             ds = new DockSite();
-            // This site is marked Left but is put into the right container.
-            ds.DockDirection = DockDirectionType.Left;
+            ds.DockDirection = DockDirectionType.Right;
             ds.Manager = dockManager;
             ds.Size = new Size(400, 200);
             dockWndSfr.Content = _sfrFrom;

@@ -753,8 +753,10 @@ namespace IDE
                         {
                             filePath = list[j].Path;
                             // File entries keep their leading separator, for example
-                            // "\src\main.c", and are indented under their project.
-                            filePath = filePath.Substring(directory.Length);
+                            // "\src\main.c", and are indented under their project; a file outside
+                            // the project folder keeps its whole path.
+                            if (filePath.StartsWith(directory))
+                                filePath = filePath.Substring(directory.Length);
 
                             messageLine += @"    " + filePath + "\r\n";
 

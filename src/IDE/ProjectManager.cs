@@ -265,6 +265,7 @@ namespace IDE
                 }
                 if (this.OnProjectManagerEvent != null)
                     this.OnProjectManagerEvent(this, e);
+                result = true;
             }
 
             return result;

@@ -204,7 +204,7 @@ namespace IDE
             int curRow = row;
             int curCol = col;
             //查找规则表达式
-            string strPattern = param.FindWhatString;
+            string strPattern = Regex.Escape(param.FindWhatString);
             if (param.MatchWholeWord)
                 strPattern = string.Format(@"\b{0}\b", strPattern);
 
@@ -277,7 +277,7 @@ namespace IDE
             sr.Close();
             fs.Close();
 
-            string strPattern = param.FindWhatString;
+            string strPattern = Regex.Escape(param.FindWhatString);
             if (param.MatchWholeWord)
                 strPattern = string.Format(@"\b{0}\b", strPattern);
 
@@ -302,7 +302,7 @@ namespace IDE
         {
             string lines = sb.ToString();
 
-            string strPattern = param.FindWhatString;
+            string strPattern = Regex.Escape(param.FindWhatString);
             if (param.MatchWholeWord)
                 strPattern = string.Format(@"\b{0}\b", strPattern);
 

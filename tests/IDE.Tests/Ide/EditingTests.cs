@@ -217,6 +217,9 @@ namespace IDE.Tests.Ide
             Assert.Contains("查找\"count\"完成,共找到2处", text);
             DoubleClick(Results, "main.c(3)");
             Assert.Equal("main.c:3", Active());
+            // the text is found as it is written, brackets and all
+            Find("main(void", "buttonFindNext", project: true);
+            Assert.Contains("查找\"main(void\"完成,共找到1处", Ide.Run(() => Results.GetAllText()));
         }
 
         [Fact]
