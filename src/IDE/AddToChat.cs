@@ -66,7 +66,7 @@ namespace Ide
                 {
                     var textDocument = activeDocument.Object("TextDocument") as EnvDTE.TextDocument;
                     var textSelection = activeDocument.Selection as EnvDTE.TextSelection;
-                    string selectedText = textSelection.Text;
+                    string selectedText = textSelection?.Text;
                     string mode = DTEObject?.ActiveDocument?.Language.ToLower();
                     if (textDocument != null)
                     {

@@ -46,7 +46,10 @@ namespace Ide
         private IOleCommandTarget _nextCommandHandler;
 
         private IWpfTextView _currentTextView; // Single instance
+        private IVsTextView _filteredView;      // the view the command filter is added to
         private bool _isGhostTextVisible = false;
+        private const string ThinkingText = "Callania.ai is thinking...";
+        private const string NoSuggestionsText = "no susggestions found.";
 
         private Microsoft.VisualStudio.Shell.IAsyncServiceProvider ServiceProvider
         {
@@ -103,6 +106,10 @@ namespace Ide
                 {
                     case (uint)VSConstants.VSStd2KCmdID.TAB:
                     case (uint)VSConstants.VSStd2KCmdID.RETURN:
+                        // The placeholder and the "no suggestions" text are not code: the key
+                        // passes on to the editor.
+                        if (_suggestionText == ThinkingText || _suggestionText == NoSuggestionsText)
+                            break;
                         InsertSuggestedText();
                         return VSConstants.S_OK;
 
@@ -139,17 +146,16 @@ namespace Ide
 
                     _currentTextView = textView;
 
-                    const string text = "Callania.ai is thinking...";
                     // Shows a placeholder first so that something appears while the request runs.
                     // The filter is attached now so that Escape can already hide it.
-                    DisplayGhostText(text);
+                    DisplayGhostText(ThinkingText);
                     AttachToTextView();
 
                     // Use `await` to make the code async
                     string suggestion = await GetAiSuggestionAsync();
 
                     // An empty result removes the preview. The fallback "no suggestions" text is
-                    // not empty, so it is shown as a suggestion.
+                    // not empty, so it is shown, but Tab and Enter do not insert it.
                     if (!string.IsNullOrEmpty(suggestion))
                     {
                         DisplayGhostText(suggestion);
@@ -162,7 +168,8 @@ namespace Ide
                 }
                 catch (Exception ex)
                 {
-                   
+                    RemoveGhostText();
+                    ToastNotificationHelper.ShowDynamicToastNotification("Code suggestion failed: " + ex.Message);
                 }
             }
         }
@@ -203,11 +210,13 @@ namespace Ide
             if (viewAdapter == null)
                 return;
 
-            // The filter is added to the chain only once, the first time it attaches. Later calls,
-            // even for a different text view, keep the first chain.
-            if (_nextCommandHandler == null)
+            // The filter is added to the chain once per text view; a command in another view moves
+            // it to that view.
+            if (_filteredView != viewAdapter)
             {
+                _filteredView?.RemoveCommandFilter(this);
                 viewAdapter.AddCommandFilter(this, out _nextCommandHandler);
+                _filteredView = viewAdapter;
             }
         }
 
@@ -251,9 +260,11 @@ namespace Ide
             layer.AddAdornment(AdornmentPositioningBehavior.OwnerControlled, null, "GhostText", ghostText, null);
 
             _isGhostTextVisible = true;
-            // These handlers are added on every display, including the "thinking" message and the
-            // final suggestion. Any caret move or loss of focus then hides the preview.
+            // These handlers are added once while a preview shows (RemoveGhostText removes them).
+            // Any caret move or loss of focus then hides the preview.
+            _currentTextView.Caret.PositionChanged -= OnCaretPositionChanged;
             _currentTextView.Caret.PositionChanged += OnCaretPositionChanged;
+            _currentTextView.LostAggregateFocus -= OnLostFocus;
             _currentTextView.LostAggregateFocus += OnLostFocus;
         }
 
@@ -278,6 +289,8 @@ namespace Ide
             IAdornmentLayer layer = _currentTextView.GetAdornmentLayer("TextMarker");
             layer?.RemoveAdornmentsByTag("GhostText");
             _isGhostTextVisible = false;
+            _currentTextView.Caret.PositionChanged -= OnCaretPositionChanged;
+            _currentTextView.LostAggregateFocus -= OnLostFocus;
         }
 
         private void OnLostFocus(object sender, EventArgs e)
@@ -316,7 +329,7 @@ namespace Ide
             var tokenResponse = await ApiClient.MakeGetCallAsync(refreshToken, null);
             if (tokenResponse == null)
             {
-                return "no susggestions found.";
+                return NoSuggestionsText;
             }
             // Starts from the stored token file so that fields the refresh reply lacks, such as
             // the refresh token, are kept. Only the fields copied below are replaced.
@@ -345,7 +358,7 @@ namespace Ide
             }
 
             RemoveGhostText();
-            return "no susggestions found.";
+            return NoSuggestionsText;
         }
 
         private static string ExtractCode(dynamic responseData)
@@ -363,7 +376,7 @@ namespace Ide
                 return codeMatch.Groups[1].Value ?? "";
             }
 
-            return "no susggestions found.";
+            return NoSuggestionsText;
         }
 
         private static string GetSubstringWithWhitespace(string input, int n)

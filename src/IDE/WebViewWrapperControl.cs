@@ -21,7 +21,9 @@ namespace Ide
         {
             MockServer.ToolWindow = this;
             this.InitializeComponent();
-            InitializeWebViewAsync();
+            // a failed start is told to the user instead of leaving the window blank without a word
+            InitializeWebViewAsync().ContinueWith(t => ToastNotificationHelper.ShowDynamicToastNotification("Unable to start the chat: " + t.Exception.GetBaseException().Message),
+                System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public static AsyncPackage Package { get; set; }
@@ -126,7 +128,7 @@ namespace Ide
             catch (Exception ex)
             {
                 // Handle any exceptions that might occur during message processing
-                Console.WriteLine("Error processing message: " + ex.Message);
+                ToastNotificationHelper.ShowDynamicToastNotification("Error processing message: " + ex.Message);
             }
         }
     }

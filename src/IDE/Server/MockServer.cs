@@ -17,12 +17,14 @@ namespace Ide.Server
 
         public static async Task StartServerAsync(bool openWindow = false)
         {
+            bool started = false;
             try
             {
                 var port = GetRandomUnusedPort();
                 var url = $"http://localhost:{port}/";
                 _listener.Prefixes.Add(url);
                 _listener.Start();
+                started = true;
                 var initialAuthUrl = UrlBuilder.GetInitialAuthUrl(url + $"callback", ResourceUrls.InitialAuthUrl);
                 if (openWindow)
                 {
@@ -72,9 +74,23 @@ namespace Ide.Server
                             IdePackage.SharedWebView.NavigateToString(PageBuilder.GetHtmlPage(PageType.Login));
                         }
                     }
+                    else
+                    {
+                        // any other path (the favicon, say) is not found
+                        httpResponse.StatusCode = 404;
+                        httpResponse.Close();
+                    }
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                // StopServer (signed in, or cancelled) ends the wait for the next request: no failure
+                if (!started || _listener.IsListening)
+                {
+                    StopServer();
+                    ToastNotificationHelper.ShowDynamicToastNotification(ToastNotificationHelper.LoginFail);
+                }
+            }
         }
         public static async Task UpdateUserConfigAsync(JObject tokenObject)
         {
