@@ -530,10 +530,8 @@ namespace IDE
                     List<string> binNames = manager.GetAllBinNames();
                     for (int i = 0; i < binNames.Count; i++)
                     {
-                        string idstr = string.Format("{0:X4}", curChip.DebugChipID);
-                        // Picks the first bin file whose first name part is the chip ID as four
-                        // hex digits, compared case-insensitively.
-                        if (string.Compare(System.IO.Path.GetFileName(binNames[i]).Split('_')[0], idstr, true) == 0)
+                        // Picks the first bin file of the chip (FirmewareManager.IsBinFileOf).
+                        if (FirmewareManager.IsBinFileOf(binNames[i], (uint)curChip.DebugChipID))
                         {
                             name = binNames[i];
                             break;

@@ -263,16 +263,19 @@ namespace IDE.Src
             }
             return list;
         }
+        //芯片的bin文件: 文件名的第一段是四位十六进制的芯片ID (不分大小写)
+        public static bool IsBinFileOf(string path, uint chipID)
+        {
+            return string.Compare(Path.GetFileName(path).Split('_')[0], string.Format("{0:X4}", chipID), true) == 0;
+        }
         //根据芯片ID获取固件代码
         public static Tuple<string, int, UInt32, UInt32, byte[]> GetBinCode(uint chipID)
         {
             string[] names = Directory.GetFiles(Application.StartupPath + "\\firmware\\" + "newbin");
             string filename = "";
-            string ID = string.Format("{0:X4}", chipID);
             for (int i = 0; i < names.Length; i++)
             {
-                // the chip ID is the first part of the file name
-                if (string.Compare(Path.GetFileName(names[i]).Split('_')[0], ID, true) == 0)
+                if (IsBinFileOf(names[i], chipID))
                 {
                     filename = names[i];
                     break;
