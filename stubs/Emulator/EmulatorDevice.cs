@@ -1,6 +1,6 @@
 // Stand-in for the hardware USB emulator (PID 0x57D1, VID 0x0484) that DebugService.UsbHID talks to. It answers every
 // command of the IDE's Commands.cs from its own memory (code words, data space, EEPROM, config words, PC, breakpoints,
-// running flag, current chip id), in the reply layouts DebugDevice.cs, DebugSimulator.cs and FormMain.2.cs read.
+// running flag, current chip id), in the reply layouts DebugDevice.cs, DebugSimulator.cs and FormMain.Device.cs read.
 // It executes no instructions: STEP moves PC to the next code address, RUN stops at the next breakpoint after PC.
 using System;
 using System.Collections.Generic;
