@@ -64,8 +64,7 @@ namespace IDE
                 IDataObject iData = Clipboard.GetDataObject();
                 if (iData.GetDataPresent(DataFormats.Text))
                 {
-                    string s = (string)iData.GetData(DataFormats.Text);
-                    this.toolStripTextBoxFind.Text = s;
+                    this.toolStripTextBoxFind.Text = (string)iData.GetData(DataFormats.Text);
                 }
             }
             else
@@ -659,7 +658,6 @@ namespace IDE
                 dlg.Init(PrjManager.CurProject);
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
-                    Font appFont = dlg.SelectedFont;
                     // The EEPROM window is shown only when the setting is "true", a debug session
                     // is running, and the current chip has EEPROM. In every other case it is
                     // hidden and its menu item disabled.
@@ -723,7 +721,7 @@ namespace IDE
         /// Asks once about every unsaved file across the given projects, then closes them all.
         /// Returns false when the user cancels the prompt.
         /// </summary>
-        public bool DoCloseProjects(List<Project> prjPathList)
+        public bool DoCloseProjects(List<Project> prjList)
         {
             try
             {
@@ -736,18 +734,18 @@ namespace IDE
 
                 List<IDEDocument> notSavedFileList = new List<IDEDocument>();
                 string message = @"";
-                for (int i = 0; i < prjPathList.Count; ++i)
+                for (int i = 0; i < prjList.Count; ++i)
                 {
-                    List<IDEDocument> list = prjPathList[i].GetNotSavedFiles(null, null);
-                    string directory = Path.GetDirectoryName(prjPathList[i].ProjectPath);
+                    List<IDEDocument> list = prjList[i].GetNotSavedFiles(null, null);
+                    string directory = Path.GetDirectoryName(prjList[i].ProjectPath);
                     string filePath = @"";
 
-                    if (list.Count > 0 || !prjPathList[i].Saved)
+                    if (list.Count > 0 || !prjList[i].Saved)
                     {
                         #region 文件列表
                         // Project entries are listed relative to their folder. The +1 also drops
                         // the separator, so "D:\w\a.prj" becomes "a.prj".
-                        message += prjPathList[i].ProjectPath.Substring(directory.Length + 1) + "\r\n";
+                        message += prjList[i].ProjectPath.Substring(directory.Length + 1) + "\r\n";
                         string messageLine = @"";
                         for (int j = 0; j < list.Count; ++j)
                         {
@@ -778,9 +776,9 @@ namespace IDE
                     // nothing.
                     if (result == DialogResult.Yes)
                     {
-                        for (int i = 0; i < prjPathList.Count; ++i)
+                        for (int i = 0; i < prjList.Count; ++i)
                         {
-                            prjPathList[i].Save();
+                            prjList[i].Save();
                         }
                     }
                     else if (result == DialogResult.No)
@@ -805,17 +803,17 @@ namespace IDE
                 // Each header file's tab is looked up before its project is closed, and it is
                 // closed only when the manager reports the project closed. Projects are closed
                 // from the last one to the first.
-                for (int i = prjPathList.Count - 1; i >= 0; --i)
+                for (int i = prjList.Count - 1; i >= 0; --i)
                 {
-                    string headerFilePath = prjPathList[i].GetHeaderFile();
+                    string headerFilePath = prjList[i].GetHeaderFile();
                     FormDocument headerDoc = DocFormManager.FindDocumentForm(headerFilePath);
-                    if (PrjManager.CloseProject(prjPathList[i]) && headerDoc != null)
+                    if (PrjManager.CloseProject(prjList[i]) && headerDoc != null)
                     {
                         headerDoc.Close();
                     }
                 }
 
-                if (prjPathList.Count == 0)
+                if (prjList.Count == 0)
                 {
                     return true;
                 }

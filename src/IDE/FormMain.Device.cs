@@ -25,37 +25,35 @@ namespace IDE
             }
             int eepromAddr = curChip.EEPROM.StartAddr;
             int eepromSize = curChip.EEPROM.Size;
-            int nums = eepromSize / 58;
-            int left = eepromSize % 58;
+            int nums = eepromSize / Commands.USB_DATA_LEN;
+            int left = eepromSize % Commands.USB_DATA_LEN;
             int offset = 0;
 
             for (int i = 0; i < nums; i++)
             {
-                offset = eepromAddr + i * 58;
-                // The (byte) cast only affects the log text; the length sent to the device is set
-                // in Dat[2..3].
-                IDEGlobal.DebugOutput(string.Format("Create Read EEPROM Data CMD:ReadAddr:[{0:X4}] Len:[{1}]", offset, (byte)58));
+                offset = eepromAddr + i * Commands.USB_DATA_LEN;
+                IDEGlobal.DebugOutput(string.Format("Create Read EEPROM Data CMD:ReadAddr:[{0:X4}] Len:[{1}]", offset, Commands.USB_DATA_LEN));
 
                 // The address goes out little-endian in two bytes, so only the low 16 bits of
                 // offset reach the device.
                 Commands.CmdReadEEPROM.Dat[0] = (byte)(offset);
                 Commands.CmdReadEEPROM.Dat[1] = (byte)(offset >> 8);
 
-                Commands.CmdReadEEPROM.Dat[2] = (byte)(58);
-                Commands.CmdReadEEPROM.Dat[3] = (byte)(58 >> 8);
+                Commands.CmdReadEEPROM.Dat[2] = Commands.USB_DATA_LEN;
+                Commands.CmdReadEEPROM.Dat[3] = (byte)(Commands.USB_DATA_LEN >> 8);
 
                 Commands.CmdReadEEPROM.SendForData();
 
-                for (int j = 0; j < 58; j++)
+                for (int j = 0; j < Commands.USB_DATA_LEN; j++)
                 {
                     // The payload begins at ReadBuf[6]; the bytes before that are not data.
-                    eeDat[i * 58 + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
+                    eeDat[i * Commands.USB_DATA_LEN + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
                 }
 
             }
             if (left > 0)
             {
-                offset = eepromAddr + nums * 58;
+                offset = eepromAddr + nums * Commands.USB_DATA_LEN;
                 IDEGlobal.DebugOutput(string.Format("Create Read EEPROM Data CMD:ReadAddr:[{0:X4}] Len:[{1}]", offset, (byte)left));
 
                 Commands.CmdReadEEPROM.Dat[0] = (byte)(offset);
@@ -68,7 +66,7 @@ namespace IDE
 
                 for (int j = 0; j < left; j++)
                 {
-                    eeDat[nums * 58 + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
+                    eeDat[nums * Commands.USB_DATA_LEN + j] = Commands.CmdReadEEPROM.ReadBuf[6 + j];
                 }
             }
         }
@@ -155,8 +153,8 @@ namespace IDE
                 int eepromAddr = curChip.EEPROM.StartAddr;
                 int eepromSize = sizeToBe; //修改下载多少字节
 
-                int nums = eepromSize / 58;
-                int left = eepromSize % 58;
+                int nums = eepromSize / Commands.USB_DATA_LEN;
+                int left = eepromSize % Commands.USB_DATA_LEN;
                 MessageForm.ShowOutputString("\r\n正在下载EEPROM数据...");
 
                 // The header command carries a 16-bit start address and a 32-bit total length,
@@ -173,11 +171,11 @@ namespace IDE
                 Commands.CmdWriteEEPROM.SendForAck();
                 for (int i = 0; i < nums; i++)
                 {
-                    for (int j = 0; j < 58; j++)
+                    for (int j = 0; j < Commands.USB_DATA_LEN; j++)
                     {
                         // Each data packet holds 58 bytes. For example, 130 bytes go out as two
                         // full packets and one packet of 14.
-                        Commands.DatCmdEEPROMData.Dat[j] = buf[i * 58 + j];
+                        Commands.DatCmdEEPROMData.Dat[j] = buf[i * Commands.USB_DATA_LEN + j];
                     }
                     ((UsbCommand)Commands.DatCmdEEPROMData).SendForAck();
                 }
@@ -187,7 +185,7 @@ namespace IDE
                     // packet before, and whether the device uses them is not decided here.
                     for (int i = 0; i < left; i++)
                     {
-                        Commands.DatCmdEEPROMData.Dat[i] = buf[nums * 58 + i];
+                        Commands.DatCmdEEPROMData.Dat[i] = buf[nums * Commands.USB_DATA_LEN + i];
                     }
                     ((UsbCommand)Commands.DatCmdEEPROMData).SendForAck();
                 }

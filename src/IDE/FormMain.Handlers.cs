@@ -1269,10 +1269,10 @@ namespace IDE
                     DebugDevice.ConnectDevice(curChip.DebugChipID);
                 }
                 byte[] code = new byte[len];
-                for (int offset = 0; offset < len; offset += 58)
+                for (int offset = 0; offset < len; offset += Commands.USB_DATA_LEN)
                 {
                     // 地址是字地址, 长度是字节数
-                    int n = Math.Min(58, len - offset);
+                    int n = Math.Min(Commands.USB_DATA_LEN, len - offset);
                     int addr = offset / 2;
                     Commands.CmdReadCode.Dat[0] = (byte)(addr & 0xFF);
                     Commands.CmdReadCode.Dat[1] = (byte)((addr >> 8) & 0xFF);
