@@ -139,13 +139,12 @@ namespace IDE
         public static UsbCommand CmdAckNG = new UsbCommand(0x02, Commands.CMD_ID_ACK_NG, "NG");
 
         /// <summary>
-        /// Data-packet descriptors keyed by the DAT_TYPE tags; the EEPROM entry uses the literal
-        /// 0x1D, which equals DAT_TYPE_EEPROM.
+        /// Data-packet descriptors keyed by the DAT_TYPE tags.
         /// </summary>
         public static UsbDataCommand DatCmdCode = new UsbDataCommand(Commands.DAT_TYPE_CODE, "程序数据");
         public static UsbDataCommand DatCmdData = new UsbDataCommand(Commands.DAT_TYPE_RAM_DAT, "Data 数据");
         public static UsbDataCommand DatCmdCodeRead = new UsbDataCommand(Commands.DAT_TYPE_READ_CODE_DAT, "读取的程序数据");
-        public static UsbDataCommand DatCmdEEPROMData = new UsbDataCommand(0x1D, "EEPROM数据");
+        public static UsbDataCommand DatCmdEEPROMData = new UsbDataCommand(Commands.DAT_TYPE_EEPROM, "EEPROM数据");
         #endregion
     }
 }

@@ -104,8 +104,7 @@ namespace IDE
                 compileEventArg.Compiler = appCompiler;
                 compileEventArg.CompileConfiguration = this.CompileConfiguration;
                 this.CurrentProject.OnCompileStart(compileEventArg);
-                bool rlt = appCompiler.Compile(project);
-                return rlt;
+                return appCompiler.Compile(project);
             }
             else
             {
@@ -139,9 +138,9 @@ namespace IDE
                     int romSize = e.CompileProject.CurChip.UserRomSize;
 
                     byte[] code = CcsFile.GetCode(e.CcsPath, romSize).Item1;
-                    byte[] cb = CcsFile.GetChipConfigword(e.CcsPath);
+                    byte[] config = CcsFile.GetChipConfigword(e.CcsPath);
                     uint codeChkSum = IDEGlobal.CalulateChksum(code);
-                    uint configChkSum = IDEGlobal.CalulateChksum(cb);
+                    uint configChkSum = IDEGlobal.CalulateChksum(config);
                     // Both checksums are printed as hex with at least four digits, e.g. 0x1A2
                     // appears as "01A2".
                     this.ShowMessage(string.Format("CheckSum:{0:X4}---{1:X4}\r\n", codeChkSum, configChkSum));

@@ -21,29 +21,29 @@ namespace IDE
         /// </summary>
         public override Tuple<string, string, int> GetMessageLocation(string srcMsg)
         {
-            string strFileName = "";
+            string kind = "";
             int line = 0;
 
             // Group 1 is the message kind, group 2 the file name, group 3 the first bracketed
             // number, taken as the line.
             string  regErrorPattern = "^(warnning|error):([\\s\\S]+)\\((\\d+)\\):\\((\\d+)\\)";
 
-            Tuple<string, string, int> listRet = null;
+            Tuple<string, string, int> location = null;
 
             Match m = Regex.Match(srcMsg, regErrorPattern);
             if (m.Success)
             {
-                string strfnmae = m.Groups[2].Value;
+                string fileName = m.Groups[2].Value;
                 int.TryParse(m.Groups[3].Value, out line);
-                strFileName = m.Groups[1].Value.ToLower();
-                listRet = new Tuple<string, string, int>(strfnmae, strFileName, line);
+                kind = m.Groups[1].Value.ToLower();
+                location = new Tuple<string, string, int>(fileName, kind, line);
             }
-            return listRet;
+            return location;
         }
 
         public override bool Compile(Project project)
         {
-            string strTmp = "";
+            string compilerArgs = "";
 
             ExpandableParameter ep = new ExpandableParameter(project);
 
@@ -55,19 +55,19 @@ namespace IDE
             }
 
             //执行编译器,编译程序
-            strTmp += ep.GetExpandedParameterString(CurCompilerItemInfo.Option) + " ";
+            compilerArgs += ep.GetExpandedParameterString(CurCompilerItemInfo.Option) + " ";
 
             // The configuration is compared case-insensitively. Any value other than debug or
             // release adds no --OPT switch.
             if (Manager.CompileConfiguration.ToLower() == "debug")
             {
-                strTmp += string.Format("--OPT={0}  ", "debug");
+                compilerArgs += string.Format("--OPT={0}  ", "debug");
             }
             else if (Manager.CompileConfiguration.ToLower() == "release")
             {
-                strTmp += string.Format("--OPT={0}  ", project.OptLevel);
+                compilerArgs += string.Format("--OPT={0}  ", project.OptLevel);
             }
-            IDEGlobal.DebugOutput(strTmp + "\r\n");
+            IDEGlobal.DebugOutput(compilerArgs + "\r\n");
 
             // Cleared so commands queued by an earlier build are not run again.
             Manager.CommandExe.cmdList.Clear();
@@ -99,7 +99,7 @@ namespace IDE
             {
                 throw new Exception(string.Format("文件{0}没有找到,停止编译", sCmd.Cmd));
             }
-            sCmd.Arguments = strTmp;
+            sCmd.Arguments = compilerArgs;
             Manager.CommandExe.cmdList.Add(sCmd);
             IDEGlobal.InfoOutput("argument:" + sCmd.Arguments);
 

@@ -438,14 +438,14 @@ namespace IDE
                     }
                 }
                 //芯片文件
-                DebugSimulator targetSample = CurrentDebugDevice.ActiviteSimsulator;
+                DebugSimulator activeSimulator = CurrentDebugDevice.ActiviteSimsulator;
                 // The chip file check and the FPGA config command run only for simulators flagged
                 // Config.
-                if (targetSample.Config)//如果仿真固件配置成功，再更新rbf文件
+                if (activeSimulator.Config)//如果仿真固件配置成功，再更新rbf文件
                 {
-                    IDEGlobal.DebugOutput(string.Format("Simulator need config,config ID:{0}", targetSample.ConfigID));
-                    string sn = IDEGlobal.GetAsciiString(DebugSimulator.GetConnectedSimulatorSerialNumber(targetSample.ConfigID));
-                    name = manager.GetNameByID(targetSample.ConfigID, "rbf");
+                    IDEGlobal.DebugOutput(string.Format("Simulator need config,config ID:{0}", activeSimulator.ConfigID));
+                    string sn = IDEGlobal.GetAsciiString(DebugSimulator.GetConnectedSimulatorSerialNumber(activeSimulator.ConfigID));
+                    name = manager.GetNameByID(activeSimulator.ConfigID, "rbf");
                     if (sn != null && sn != "" && name != "")
                     {
                         // The current chip file version comes from the device serial number via
@@ -492,7 +492,7 @@ namespace IDE
                     }
                     // Sent every time a Config simulator is active, whether or not an update took
                     // place.
-                    Commands.CmdFPGAConfig.Dat[0] = (byte)targetSample.ConfigID;
+                    Commands.CmdFPGAConfig.Dat[0] = (byte)activeSimulator.ConfigID;
                     Commands.CmdFPGAConfig.SendForAck();
                 }
             }
@@ -593,12 +593,12 @@ namespace IDE
                     }
                 }
                 //芯片文件
-                DebugSimulator targetSample = CurrentDebugDevice.ActiviteSimsulator;
-                if (targetSample.Config)//如果仿真固件配置成功，再更新rbf文件
+                DebugSimulator activeSimulator = CurrentDebugDevice.ActiviteSimsulator;
+                if (activeSimulator.Config)//如果仿真固件配置成功，再更新rbf文件
                 {
-                    IDEGlobal.DebugOutput(string.Format("Simulator need config,config ID:{0}", targetSample.ConfigID));
-                    string sn = IDEGlobal.GetAsciiString(DebugSimulator.GetConnectedSimulatorSerialNumber(targetSample.ConfigID));
-                    name = manager.GetNameByID(targetSample.ConfigID, "rbf");
+                    IDEGlobal.DebugOutput(string.Format("Simulator need config,config ID:{0}", activeSimulator.ConfigID));
+                    string sn = IDEGlobal.GetAsciiString(DebugSimulator.GetConnectedSimulatorSerialNumber(activeSimulator.ConfigID));
+                    name = manager.GetNameByID(activeSimulator.ConfigID, "rbf");
                     if (sn != null && sn != "" && name != "")
                     {
                         string curVerStr = manager.FindRbfVersionByChecksum(name, sn);
@@ -639,7 +639,7 @@ namespace IDE
                             }
                         }
                     }
-                    Commands.CmdFPGAConfig.Dat[0] = (byte)targetSample.ConfigID;
+                    Commands.CmdFPGAConfig.Dat[0] = (byte)activeSimulator.ConfigID;
                     Commands.CmdFPGAConfig.SendForAck();
                 }
             }

@@ -116,7 +116,7 @@ namespace IDE
         public static byte[] GetConnectedSimulatorSerialNumber(int id = 65535)
         {
             int length = 0;
-            byte[] d = new byte[1];
+            byte[] serial = new byte[1];
             try
             {
                 // The id goes into the first two data bytes, low byte first. For example, 65535
@@ -127,16 +127,16 @@ namespace IDE
                 // The serial number is 30 bytes starting at reply offset 9. If the command fails,
                 // the result is a single zero byte.
                 length = 30;
-                d = new byte[length];
+                serial = new byte[length];
                 for (int i = 0; i < length; i++)
                 {
-                    d[i] = Commands.CmdReadSimulatorSerial.ReadBuf[9 + i];
+                    serial[i] = Commands.CmdReadSimulatorSerial.ReadBuf[9 + i];
                 }
             }
             catch (Exception)
             {
             }
-            return d;
+            return serial;
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace IDE
 
             // The RAM reader is taken from the actuator after base.OnDebugStarting has run, and
             // the disassembly debugger is configured before OnStartDebug is called.
-            DisassemblyDebuger.ramReader = ((DebugerAsm)sn8cDebuger).ramReader;
+            DisassemblyDebuger.ramReader = sn8cDebuger.ramReader;
             DisassemblyDebuger.ProjectPath = this.DebugProject.ProjectPath;
             DisassemblyDebuger.MachCodes = MachCodes;
             DisassemblyDebuger.MaxRomSize = DebugProject.CurChip.UserRomSize;
@@ -106,10 +106,9 @@ namespace IDE
         /// </summary>
         public override List<uint> GetBreakpointAddrs(List<Breakpoint> srcList, List<Breakpoint> disList)
         {
-            List<uint> lst = DebugerActuator.GetBreakpointAddrs(srcList);
-            List<uint> lst1 = DisassemblyDebuger.GetBreakpointAddrs(disList);
-            lst.AddRange(lst1);
-            return lst;
+            List<uint> addrs = DebugerActuator.GetBreakpointAddrs(srcList);
+            addrs.AddRange(DisassemblyDebuger.GetBreakpointAddrs(disList));
+            return addrs;
         }
     }
 }

@@ -152,10 +152,9 @@ namespace IDE
         /// </summary>
         public override List<uint> GetBreakpointAddrs(List<Breakpoint> srcList, List<Breakpoint> disList) 
         {        
-            List<uint> adds1 = DebugerActuator.GetBreakpointAddrs(srcList);
-            List<uint> adds2 = DisassemblyDebuger.GetBreakpointAddrs(disList);
-            adds1.AddRange(adds2);
-            return adds1;            
+            List<uint> addrs = DebugerActuator.GetBreakpointAddrs(srcList);
+            addrs.AddRange(DisassemblyDebuger.GetBreakpointAddrs(disList));
+            return addrs;            
         }
     }
 

@@ -115,8 +115,7 @@ namespace IDE
         /// <param name="filePath"></param>
         public void RemoveDocumentForm(string filePath)
         {
-            FormDocument form = FindDocumentForm(filePath);
-            RemoveDocumentForm(form);
+            RemoveDocumentForm(FindDocumentForm(filePath));
         }
 
         public void RemoveDocumentForm(FormDocument docFrm)
@@ -200,12 +199,12 @@ namespace IDE
             {
                 if (EditRollback.CurRollbackPoint == RollBackList[i])
                 {
-                    int inext = i - 1;
+                    int iprev = i - 1;
                     // At the first entry nothing moves; the current point stays unchanged.
-                    if (inext >= 0)
+                    if (iprev >= 0)
                     {
-                        EditRollback.CurRollbackPoint = RollBackList[inext];
-                        this.ShowDocument(RollBackList[inext].FilePath).JumoTo(RollBackList[inext].Line, RollBackList[inext].Column);
+                        EditRollback.CurRollbackPoint = RollBackList[iprev];
+                        this.ShowDocument(RollBackList[iprev].FilePath).JumoTo(RollBackList[iprev].Line, RollBackList[iprev].Column);
                         break;
                     }
                 }

@@ -258,9 +258,9 @@ namespace IDE
             optNode.InnerText = _projectFile.OptLevel;
             root.AppendChild(optNode);
             //绝对可执行文件路径
-            int pPathLength = Path.GetDirectoryName(_projectFile.ProjectPath).Length;
+            int projectDirLength = Path.GetDirectoryName(_projectFile.ProjectPath).Length;
             XmlNode outputDirNode = dom.CreateElement("output-dir");
-            outputDirNode.InnerText = _projectFile.OutputDir.Substring(pPathLength);
+            outputDirNode.InnerText = _projectFile.OutputDir.Substring(projectDirLength);
             root.AppendChild(outputDirNode);
             //列出项目xml文件中的所有文件
             XmlNode folderNode = dom.CreateElement("folder");
@@ -314,10 +314,10 @@ namespace IDE
                 //子
                 if (folderNode.ChildNodes[i].Name == "folder")
                 {
-                    string n = folderNode.ChildNodes[i].Attributes["name"].Value;
-                    ProjectFolder p = new ProjectFolder();
-                    folder.SubFolderList.Add(p);
-                    LoadFiles(folderNode.ChildNodes[i], p, dir + "\\" + n);
+                    string name = folderNode.ChildNodes[i].Attributes["name"].Value;
+                    ProjectFolder subFolder = new ProjectFolder();
+                    folder.SubFolderList.Add(subFolder);
+                    LoadFiles(folderNode.ChildNodes[i], subFolder, dir + "\\" + name);
                 }
                 else
                 {
@@ -348,15 +348,15 @@ namespace IDE
 
             for (int i = 0; i < folder.SubFolderList.Count; i++)
             {
-                XmlNode n = dom.CreateElement("folder");
+                XmlNode subFolderNode = dom.CreateElement("folder");
                 XmlAttribute attr = dom.CreateAttribute("name");
                 // Only the last path segment is kept as the folder name, because LoadFiles
                 // rebuilds the full path from the parent path.
                 attr.Value = Path.GetFileName(folder.SubFolderList[i].FolderPath);
-                n.Attributes.Append(attr);
-                folderNode.AppendChild(n);
+                subFolderNode.Attributes.Append(attr);
+                folderNode.AppendChild(subFolderNode);
                 //继续添加此文件夹下的文件
-                UnLoadFiles(dom, n, folder.SubFolderList[i]);
+                UnLoadFiles(dom, subFolderNode, folder.SubFolderList[i]);
             }
         }
         #endregion
@@ -368,9 +368,8 @@ namespace IDE
         /// </summary>
         public static string GetProperty(string path, string propertyName)
         {
-            string filePath = path;
             XmlDocument dom = new XmlDocument();
-            dom.Load(filePath);
+            dom.Load(path);
             XmlNode node = dom.SelectSingleNode(string.Format("/project/{0}", propertyName));
             if (node != null)
             {
@@ -398,10 +397,10 @@ namespace IDE
             //新建节点
             if (node==null)
             {
-                XmlNode e = dom.CreateElement(string.Format("{0}", propertyName));
+                XmlNode newNode = dom.CreateElement(string.Format("{0}", propertyName));
                 XmlNode root = dom.SelectSingleNode("project");
-                root.InsertAfter(e, root.LastChild);
-                node = e;
+                root.InsertAfter(newNode, root.LastChild);
+                node = newNode;
             }
             node.InnerText = propertyValue;
 

@@ -277,8 +277,7 @@ namespace IDE
         /// <param name="prjPath">当前项目的路径</param>
         public void SetCurProject(string prjPath)
         {
-            Project p = this.FindProject(prjPath);
-            this.SetCurProject(p);
+            this.SetCurProject(this.FindProject(prjPath));
         }
 
         /// <summary>

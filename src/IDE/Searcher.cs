@@ -38,13 +38,13 @@ namespace IDE
         public SearcherEventArgs()
         {
         }
-        public SearcherEventArgs(int line,int spos,int epos,string p,string lineStr,SearchParam param)
+        public SearcherEventArgs(int line,int spos,int epos,string filePath,string lineStr,SearchParam param)
         {
             this.LineNum = line;
             this.StartPos = spos;
             this.EndPos = epos;
             this.LineString = lineStr;
-            this.FilePath = p;
+            this.FilePath = filePath;
             this.Param = param;
         }
     }
@@ -269,11 +269,11 @@ namespace IDE
         //是否含有
         public bool HasString(string filePath,SearchParam param)
         {
-            string lines = null;
+            string text = null;
             FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             // The file is decoded with the system ANSI code page, not UTF-8.
             StreamReader sr = new StreamReader(fs, Encoding.Default);
-            lines = sr.ReadToEnd();
+            text = sr.ReadToEnd();
             sr.Close();
             fs.Close();
 
@@ -289,7 +289,7 @@ namespace IDE
             }
 
             //开始匹配
-            MatchCollection matches = Regex.Matches(lines, strPattern, options);
+            MatchCollection matches = Regex.Matches(text, strPattern, options);
             if (matches.Count > 0)
             {
                 return true;
@@ -300,7 +300,7 @@ namespace IDE
         //是否含有
         public bool HasString(StringBuilder sb, SearchParam param)
         {
-            string lines = sb.ToString();
+            string text = sb.ToString();
 
             string strPattern = Regex.Escape(param.FindWhatString);
             if (param.MatchWholeWord)
@@ -314,7 +314,7 @@ namespace IDE
             }
 
             //开始匹配
-            MatchCollection matches = Regex.Matches(lines, strPattern, options);
+            MatchCollection matches = Regex.Matches(text, strPattern, options);
             if (matches.Count > 0)
             {
                 return true;
