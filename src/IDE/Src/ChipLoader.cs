@@ -21,7 +21,7 @@ namespace IDE.Src
         /// </summary>
         public static Chip LoadChip(string chipName)
         {
-            int NumValue;
+            int offsetValue;
             Chip chip = new Chip();
 
             // The file name is built from the chip name exactly as given. The comparison at the
@@ -262,40 +262,40 @@ namespace IDE.Src
 
                     if (xn.Name.ToLower() == "config-word")
                     {
-                        ConfigWord cfgItem = new ConfigWord();
+                        ConfigWord configWord = new ConfigWord();
 
                         str = xn.Attributes["index"].Value;
                         int.TryParse(str, out i);
-                        cfgItem.Index = i;
+                        configWord.Index = i;
                         cfgIndex = i;
 
                         str = xn.Attributes["or-value"].Value;
                         int.TryParse(str, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out i);
-                        cfgItem.OrValue = i;
+                        configWord.OrValue = i;
 
                         str = xn.Attributes["and-value"].Value;
                         int.TryParse(str, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out i);
-                        cfgItem.AndValue = i;
+                        configWord.AndValue = i;
 
                         // mapto is decimal, while or-value and and-value are hex.
                         str = xn.Attributes["mapto"].Value;
                         int.TryParse(str, out i);
-                        cfgItem.MapTo = i;
+                        configWord.MapTo = i;
 
-                        chip.ConfigWordList.Add(cfgItem);
+                        chip.ConfigWordList.Add(configWord);
                     }
 
                     if (xn.Name.ToLower() == "config-item")
                     {
                         XmlAttribute attr = null;
-                        ConfigWordItem cfgWord = new ConfigWordItem();
+                        ConfigWordItem configItem = new ConfigWordItem();
 
 
-                        cfgWord.Name = xn.Attributes["name"].Value;
+                        configItem.Name = xn.Attributes["name"].Value;
 
                         str = xn.Attributes["width"].Value;
                         int.TryParse(str, out i);
-                        cfgWord.Width = i;
+                        configItem.Width = i;
 
                         str = xn.Attributes["offset"].Value;
 
@@ -305,58 +305,58 @@ namespace IDE.Src
                         string[] parts = str.Split('_');
                         foreach (string s in parts)
                         {
-                            int.TryParse(s, out NumValue);
-                            cfgWord.Offset.Add(NumValue);
+                            int.TryParse(s, out offsetValue);
+                            configItem.Offset.Add(offsetValue);
                         }
 
                         str = xn.Attributes["default-value"].Value;
-                        cfgWord.defaultValue = str;
+                        configItem.defaultValue = str;
                         // The current value starts as the default, as text. It is matched against
                         // the item values below to pick the initial selection.
-                        cfgWord.CurrentValue = str;
+                        configItem.CurrentValue = str;
 
                         str = xn.Attributes["enable"].Value;
-                        cfgWord.Enable = (str.ToLower() == "true" ? true : false);
+                        configItem.Enable = (str.ToLower() == "true" ? true : false);
 
                         attr = xn.Attributes["config-index"];
                         if(attr != null)
                         {
                             str = attr.Value;
                             int.TryParse(str, out i);
-                            cfgWord.ConfigIndex = i;
+                            configItem.ConfigIndex = i;
                         }
                         else
                         {
                             // Inherits the index of the preceding config-word, as described above.
-                            cfgWord.ConfigIndex = cfgIndex;
+                            configItem.ConfigIndex = cfgIndex;
                         }
 
                         attr = xn.Attributes["save-to"];
                         if(attr != null)
                         {
-                            cfgWord.SaveTo = attr.Value;
+                            configItem.SaveTo = attr.Value;
                         }
 
                         attr = xn.Attributes["value-type"];
                         if(attr != null)
                         {
-                            cfgWord.ValueType = attr.Value;
+                            configItem.ValueType = attr.Value;
                         }
                         else
                         {
                             // Items that do not declare a value type are treated as "int".
-                            cfgWord.ValueType = "int";
+                            configItem.ValueType = "int";
                         }
 
                         attr = xn.Attributes["record-id"];
                         if(attr != null)
                         {
-                            cfgWord.RecordID = attr.Value;
+                            configItem.RecordID = attr.Value;
                         }
                         else
                         {
                             //默认用ID作为RecordID
-                            cfgWord.RecordID = cfgWord.Name;
+                            configItem.RecordID = configItem.Name;
                         }
 
                         for (int j = 0; j < xn.ChildNodes.Count; j++)
@@ -375,9 +375,9 @@ namespace IDE.Src
                                 // An exact, case-sensitive text match. If several values match,
                                 // the last one is selected. If none match, SelectedValueItem stays
                                 // unset.
-                                if (cfgWord.CurrentValue == cfgConfigValue.Value)
+                                if (configItem.CurrentValue == cfgConfigValue.Value)
                                 {
-                                    cfgWord.SelectedValueItem = cfgConfigValue;
+                                    configItem.SelectedValueItem = cfgConfigValue;
                                 }
 
                                 cfgConfigValue.Notice = xn1.InnerText;
@@ -393,21 +393,21 @@ namespace IDE.Src
                                     cfgConfigValue.CcsRd.Addr = (UInt32)i;
                                     // The record is keyed by RecordID, which is the item name
                                     // unless record-id was given.
-                                    cfgConfigValue.CcsRd.Name = cfgWord.RecordID;
+                                    cfgConfigValue.CcsRd.Name = configItem.RecordID;
                                     cfgConfigValue.CcsRd.Destination = "ccs";
 
                                     int.TryParse(xn1.Attributes["ccs-value"].Value, out i);
                                     cfgConfigValue.CcsRd.Value = i;
                                 }
 
-                                cfgWord.ConfigValueList.Add(cfgConfigValue);
+                                configItem.ConfigValueList.Add(cfgConfigValue);
                             }
                             else if (xn1.Name.ToLower() == "description")
                             {
-                                cfgWord.Description = xn1.InnerText;
+                                configItem.Description = xn1.InnerText;
                             }
                         }
-                        chip.ConfigItemList.Add(cfgWord);
+                        chip.ConfigItemList.Add(configItem);
                     }
                 }           
             }
@@ -824,8 +824,7 @@ namespace IDE.Src
                                             }
                                             else if (xsimu_child.Name.ToLower() == "config-fixed")
                                             {
-                                                System.Xml.XmlNode xcfg_child = xsimu_child;
-                                                System.Xml.XmlNodeList xconfigs = xcfg_child.ChildNodes;
+                                                System.Xml.XmlNodeList xconfigs = xsimu_child.ChildNodes;
                                                 for (int xi = 0; xi < xconfigs.Count; xi++)
                                                 {
                                                     ConfigFixedValue cfgValue = new ConfigFixedValue();
@@ -1017,11 +1016,11 @@ namespace IDE.Src
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(fileName);
 
-            XmlNode peroperty = xmlDoc.SelectSingleNode(string.Format("/chip/{0}",propertyName));
-            if(peroperty != null)
+            XmlNode propertyNode = xmlDoc.SelectSingleNode(string.Format("/chip/{0}",propertyName));
+            if(propertyNode != null)
             {
-                IDEGlobal.DebugOutput("chip_settings : Get Node [" + propertyName + "] Value [" + peroperty.InnerText + "]");
-                return peroperty.InnerText;
+                IDEGlobal.DebugOutput("chip_settings : Get Node [" + propertyName + "] Value [" + propertyNode.InnerText + "]");
+                return propertyNode.InnerText;
             }
 
             IDEGlobal.DebugOutput("chip_settings : Node [" + propertyName + "] is null");
@@ -1039,17 +1038,17 @@ namespace IDE.Src
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(fileName);
 
-            XmlNode peroperty = xmlDoc.SelectSingleNode(string.Format("/chip/{0}", propertyName));
-            if (peroperty == null)
+            XmlNode propertyNode = xmlDoc.SelectSingleNode(string.Format("/chip/{0}", propertyName));
+            if (propertyNode == null)
             {
                 // The name goes to CreateElement as given. A path such as "a/b" works for the
                 // lookup but is not a valid element name and throws here.
-                XmlNode oNewNodes = xmlDoc.CreateElement(string.Format("{0}",propertyName));
+                XmlNode newNode = xmlDoc.CreateElement(string.Format("{0}",propertyName));
                 XmlNode root = xmlDoc.SelectSingleNode("chip");
-                root.InsertAfter(oNewNodes, root.LastChild);
-                peroperty = oNewNodes;
+                root.InsertAfter(newNode, root.LastChild);
+                propertyNode = newNode;
             }
-            peroperty.InnerText = propertyValue;
+            propertyNode.InnerText = propertyValue;
             // Save rewrites the entire document, so every other setting is written back as it was
             // loaded.
             xmlDoc.Save(fileName);

@@ -192,12 +192,12 @@ namespace IDE.Src
             string xpath = string.Format("/configs/file[@chip-name='{0}' and @type='{1}']", chipName, type);
             XmlNode node = doc.SelectSingleNode(xpath);
             // Same rule: MaxValue when nothing matches, and the id attribute is read as hex.
-            UInt32 uAddr = UInt32.MaxValue;
+            UInt32 uID = UInt32.MaxValue;
             if (null != node)
             {
-                UInt32.TryParse(node.Attributes["id"].Value, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out uAddr);
+                UInt32.TryParse(node.Attributes["id"].Value, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out uID);
             }
-            return uAddr;
+            return uID;
         }
         //通过ID获取名称
         public string GetNameByID(int id, string type)

@@ -222,17 +222,17 @@ namespace IDE.Src
             //(
             MatchToken(TokenType.TK_LParen);
 
-            string strFather = GetExpandString();
+            string strParent = GetExpandString();
             //,
             MatchToken(TokenType.TK_DouSymTKn);
-            string strPra = GetExpandString();
+            string strPara = GetExpandString();
             //,
             MatchToken(TokenType.TK_DouSymTKn);
 
             string strEndpoint = GetExpandString();
             //)
             MatchToken(TokenType.TK_RParen);
-            strRet = strRet + strFather + strEndpoint + strPra;
+            strRet = strRet + strParent + strEndpoint + strPara;
             return strRet;
         }
 
@@ -259,7 +259,7 @@ namespace IDE.Src
             string strSrc = GetExpandString();
             //,
             MatchToken(TokenType.TK_DouSymTKn);
-            string strExcept = GetExpandString();
+            string strSeparator = GetExpandString();
             //,
             MatchToken(TokenType.TK_DouSymTKn);
 
@@ -269,7 +269,7 @@ namespace IDE.Src
             MatchToken(TokenType.TK_RParen);
 
             // An empty separator argument throws here.
-            string[] strArray = strSrc.Split(strExcept[0]);
+            string[] strArray = strSrc.Split(strSeparator[0]);
 
             for (int i = 0; i < strArray.Length; i++)
             {
