@@ -81,11 +81,10 @@ namespace Ide
 
             // The cast yields null if the service is missing, and the constructor then throws
             // ArgumentNullException.
-            object commandService = await package.GetServiceAsync(typeof(IMenuCommandService));
-            OleMenuCommandService cmdService = commandService as OleMenuCommandService;
+            OleMenuCommandService commandService = await package.GetServiceAsync(typeof(IMenuCommandService)) as OleMenuCommandService;
             DTEObject = (await package.GetServiceAsync(typeof(EnvDTE.DTE))) as EnvDTE80.DTE2;
 
-            return new CodeSuggestion(package, cmdService);
+            return new CodeSuggestion(package, commandService);
         }
 
         public int QueryStatus(ref System.Guid pguidCmdGroup, uint cCmds, OLECMD[] prgCmds, System.IntPtr pCmdText)
@@ -304,7 +303,7 @@ namespace Ide
 
         private async Task<string> GetAiSuggestionAsync()
         {
-            var refreshUrl = UrlBuilder.SuggestionUrl();
+            var suggestionUrl = UrlBuilder.SuggestionUrl();
             JObject userConfig = JObject.Parse(PageDynamicValues.UserConfig);
             // The amount of file context sent is set in the user config as a count of
             // non-whitespace characters.
@@ -317,7 +316,7 @@ namespace Ide
             var json = JsonConvert.SerializeObject(new { currentCodeSnippet });
             var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = await ApiClient.MakePostCallAsync(refreshUrl, httpContent, PageDynamicValues.Token["access_token"].ToString(), PageDynamicValues.Token["token_type"].ToString());
+            var response = await ApiClient.MakePostCallAsync(suggestionUrl, httpContent, PageDynamicValues.Token["access_token"].ToString(), PageDynamicValues.Token["token_type"].ToString());
             if (response != null)
             {
                 return ExtractCode(response);
@@ -325,8 +324,8 @@ namespace Ide
 
             // A null response from the first call is treated as an expired sign-in. One refresh
             // and a single retry follow, with no further attempts.
-            var refreshToken = UrlBuilder.RefreshTokenUrl(PageDynamicValues.Token["refresh_token"].ToString());
-            var tokenResponse = await ApiClient.MakeGetCallAsync(refreshToken, null);
+            var refreshTokenUrl = UrlBuilder.RefreshTokenUrl(PageDynamicValues.Token["refresh_token"].ToString());
+            var tokenResponse = await ApiClient.MakeGetCallAsync(refreshTokenUrl, null);
             if (tokenResponse == null)
             {
                 return NoSuggestionsText;
@@ -350,7 +349,7 @@ namespace Ide
             // A new content object is built for the retry from the same JSON. The first content
             // object is not reused for the second call.
             httpContent = new StringContent(json, Encoding.UTF8, "application/json");
-            response = await ApiClient.MakePostCallAsync(refreshUrl, httpContent, refreshTokenRes["access_token"].ToString(), PageDynamicValues.Token["token_type"].ToString());
+            response = await ApiClient.MakePostCallAsync(suggestionUrl, httpContent, refreshTokenRes["access_token"].ToString(), PageDynamicValues.Token["token_type"].ToString());
             await MockServer.UpdateUserConfigAsync(resJson);
             if (response != null)
             {

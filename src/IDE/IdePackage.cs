@@ -68,7 +68,7 @@ namespace Ide
                 var theme = Layout.GetCurrentTheme();
                 SharedWebView?.ExecuteScriptAsync($"toggleTheme('{theme}')");
             }
-            return 0;
+            return VSConstants.S_OK;
         }
 
         protected override void Dispose(bool disposing)

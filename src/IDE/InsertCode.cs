@@ -50,7 +50,7 @@ namespace Ide
         {
             ThreadHelper.ThrowIfNotOnUIThread();
             var textselection = DTEObject?.ActiveDocument?.Selection as EnvDTE.TextSelection;
-            textselection?.Insert(code, 1);
+            textselection?.Insert(code, (int)EnvDTE.vsInsertFlags.vsInsertFlagsCollapseToEnd);
             DTEObject?.ExecuteCommand("Edit.FormatDocument", "");
         }
     }

@@ -74,11 +74,11 @@ namespace Ide
         {
             try
             {
-                JObject reactEvent = JObject.Parse(e.WebMessageAsJson);
-                if (reactEvent != null)
+                JObject webMessage = JObject.Parse(e.WebMessageAsJson);
+                if (webMessage != null)
                 {
                     var queryToExecute = string.Empty;
-                    switch ((string)reactEvent["operationType"])
+                    switch ((string)webMessage["operationType"])
                     {
                         case "login":
                             var userConfirmationforStartingServer = VsShellUtilities.ShowMessageBox(
@@ -105,21 +105,21 @@ namespace Ide
                             MockServer.StopServer();
                             break;
                         case "footerLinkClick":
-                            PageBuilder.OpenLinksInDefaultBrowser(ResourceUrls.GetAppSetting((string)reactEvent["input"]["linkType"]));
+                            PageBuilder.OpenLinksInDefaultBrowser(ResourceUrls.GetAppSetting((string)webMessage["input"]["linkType"]));
                             break;
                         case "insertCode":
-                            var code = (string)reactEvent["input"]["code"];
+                            var code = (string)webMessage["input"]["code"];
                             InsertCode.Instance.InsertCustomCode(code);
                             break;
                         case "refreshToken":
                             JObject tokenObject = JObject.Parse(FilePathHelper.GetTokenRespone);
-                            var token = ((string)reactEvent["input"]["accessToken"]).Split(' ').LastOrDefault();
+                            var token = ((string)webMessage["input"]["accessToken"]).Split(' ').LastOrDefault();
                             tokenObject["access_token"] = token;
                             tokenObject["updatedTime"] = DateTime.Now;
                             FilePathHelper.WriteData(FilePathHelper.GetTokenResponseFilePath, tokenObject.ToString());
                             PageDynamicValues.Token = tokenObject;
                             await MockServer.UpdateUserConfigAsync(tokenObject);
-                            queryToExecute = $"console.log({reactEvent})";
+                            queryToExecute = $"console.log({webMessage})";
                             await webView.ExecuteScriptAsync(queryToExecute);
                             break;
                     }

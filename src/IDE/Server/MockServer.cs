@@ -77,7 +77,7 @@ namespace Ide.Server
                     else
                     {
                         // any other path (the favicon, say) is not found
-                        httpResponse.StatusCode = 404;
+                        httpResponse.StatusCode = (int)HttpStatusCode.NotFound;
                         httpResponse.Close();
                     }
                 }
