@@ -42,20 +42,20 @@ namespace IDE.Tests.Ide
             return Ide.Run(() => t(F<TreeView>(Dialogs.Field(Ide.Main, "_projectFrom"), "treeViewProject").Nodes));
         }
 
-        // the shipped chip file with another name and the M45 changes, in the program folder
+        // the shipped chip file with another name and the edits of ChipEdits (pairs of old, new text), in the program folder
         private static string WriteChip(string name)
         {
             string dir = Path.Combine(Application.StartupPath, "configuration", "chips");
             string xml = File.ReadAllText(Path.Combine(dir, "EMU8F100.chip")).Replace(">EMU8F100<", ">" + name + "<");
-            for (int i = 0; i < M45.Length; i += 2)
+            for (int i = 0; i < ChipEdits.Length; i += 2)
             {
-                xml = xml.Replace(M45[i], M45[i + 1]);
+                xml = xml.Replace(ChipEdits[i], ChipEdits[i + 1]);
             }
             File.WriteAllText(Path.Combine(dir, name + ".chip"), xml);
             return Path.Combine(dir, name + ".chip");
         }
 
-        private static readonly string[] M45 = { "<stack-level>8", "<stack-level>6", "<debuger id=\"0201\"", "<debuger id=\"0301\"",
+        private static readonly string[] ChipEdits = { "<stack-level>8", "<stack-level>6", "<debuger id=\"0201\"", "<debuger id=\"0301\"",
             "version=\"1\">", "version=\"1\" firmeware-id=\"11\">", "config-item=\"false\" config-item-id=\"0\"", "config-item=\"true\" config-item-id=\"5\" firmeware-id=\"2A\"",
             "<id>0201</id>", "<id>0</id>", "<stack>8</stack>", "", "or-value=\"3F78\"", "or-value=\"0000\"",
             "</option>", "</option><action-after-compile><action-item name=\"hex\" command-path=\"h\" ignore-error=\"TRUE\">-x</action-item></action-after-compile>" };
@@ -109,14 +109,14 @@ namespace IDE.Tests.Ide
         public void ChipFileLoadsWhenTheProjectChangesChip()
         {
             if (IdeProcess.RunsElsewhere(this)) return;
-            string chip = WriteChip("TSTM45");
+            string chip = WriteChip("TSTEDIT");
             try
             {
                 NewProject("p3");
-                Dialogs.Expect(Dialogs.Form<FormChooseChip>(d => F<ListBox>(d, "listChips").SelectedItem = "TSTM45"));
+                Dialogs.Expect(Dialogs.Form<FormChooseChip>(d => F<ListBox>(d, "listChips").SelectedItem = "TSTEDIT"));
                 Dialogs.Expect(Dialogs.Form<FormSetCodeOption>(null));
                 Ide.Click("menuProjectChangeChip");
-                Assert.Equal("p3 [TSTM45](main.c)", Tree());
+                Assert.Equal("p3 [TSTEDIT](main.c)", Tree());
                 Assert.Equal("配置已保存", Dialogs.LastMessage);
                 Assert.Equal(0x82u, Ide.Run(() => Cur.ConfigValues[0])); // its defaults FOSC=2, CP=1, no or-value
             }
@@ -206,12 +206,12 @@ namespace IDE.Tests.Ide
             DebugSimulator sim = c.GetDebugDevice(2, 1).FindDebugSimulator(16, 1);
             Assert.Equal("2 10 8199 513 8 False picc", J(sim.PCL, sim.PCH, sim.ConfigWordAddr, sim.ID, sim.Stack, sim.Config, c.DebugerInfoList[0].DebugerC));
 
-            // GAPS M4/M5: the simulator's config and firmware id reach DebugSimulator; id and stack fall back to debuger and chip
-            string file = WriteChip("TSTM45"), bad = file.Replace("TSTM45", "TSTBAD");
+            // the simulator's config and firmware id reach DebugSimulator; id and stack fall back to debuger and chip
+            string file = WriteChip("TSTEDIT"), bad = file.Replace("TSTEDIT", "TSTBAD");
             File.Copy(file, bad);
             try
             {
-                c = ChipLoader.LoadChip("TSTM45");
+                c = ChipLoader.LoadChip("TSTEDIT");
                 DeviceInfo dev = c.DebugerInfoList[0].DebugDeviceList[0];
                 sim = c.GetDebugDevice(2, 1).SimulatorList[0];
                 IdeAction act = c.CompilerInfoList[0].CompilerItemInfoList[0].ActionAfterList[0];
