@@ -131,8 +131,8 @@ namespace IDE
             DebugerActuator.ProjectPath = DebugProject.ProjectPath;
             DebugerActuator.MachCodes = MachCodes;
             DebugerActuator.MaxRomSize = chip.UserRomSize;
-            DebugerActuator.PCAddrL = chip.CurDebugerInfo.ActiviteSimsulator.PCL;
-            DebugerActuator.PCAddrH = chip.CurDebugerInfo.ActiviteSimsulator.PCH;
+            DebugerActuator.PCAddrL = chip.CurDebugerInfo.ActiveSimulator.PCL;
+            DebugerActuator.PCAddrH = chip.CurDebugerInfo.ActiveSimulator.PCH;
             DebugerActuator.CallInsts = chip.CallInsts;
             DebugerActuator.RetInsts = chip.ReturnInsts;
 

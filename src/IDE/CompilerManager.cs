@@ -139,8 +139,8 @@ namespace IDE
 
                     byte[] code = CcsFile.GetCode(e.CcsPath, romSize).Item1;
                     byte[] config = CcsFile.GetChipConfigword(e.CcsPath);
-                    uint codeChkSum = IDEGlobal.CalulateChksum(code);
-                    uint configChkSum = IDEGlobal.CalulateChksum(config);
+                    uint codeChkSum = IDEGlobal.CalculateChksum(code);
+                    uint configChkSum = IDEGlobal.CalculateChksum(config);
                     // Both checksums are printed as hex with at least four digits, e.g. 0x1A2
                     // appears as "01A2".
                     this.ShowMessage(string.Format("CheckSum:{0:X4}---{1:X4}\r\n", codeChkSum, configChkSum));

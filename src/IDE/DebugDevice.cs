@@ -32,7 +32,7 @@ namespace IDE
         public static uint[] vers = new uint[ID_MAX];                     //各个id的版本号
         public static uint[] ids = new uint[ID_MAX];                      //支持芯片的ID
         public List<DebugSimulator> SimulatorList { get; private set; }     //仿真器列表
-        public DebugSimulator ActiviteSimsulator { get; set; }              //激活可用仿真器
+        public DebugSimulator ActiveSimulator { get; set; }              //激活可用仿真器
         public int Version { get; set; }                                    //设备版本
         public int Type { get; set; }                                       //设备类型
         public DeviceInfo DevInfo { get; set; }                            //设备信息
@@ -325,7 +325,7 @@ namespace IDE
             }
             // Set only after both device and simulator match, so a failed switch keeps the
             // previous active simulator.
-            CurrentDebugDevice.ActiviteSimsulator = sim;
+            CurrentDebugDevice.ActiveSimulator = sim;
         }
 
         /// <summary>
@@ -438,7 +438,7 @@ namespace IDE
                     }
                 }
                 //芯片文件
-                DebugSimulator activeSimulator = CurrentDebugDevice.ActiviteSimsulator;
+                DebugSimulator activeSimulator = CurrentDebugDevice.ActiveSimulator;
                 // The chip file check and the FPGA config command run only for simulators flagged
                 // Config.
                 if (activeSimulator.Config)//如果仿真固件配置成功，再更新rbf文件
@@ -593,7 +593,7 @@ namespace IDE
                     }
                 }
                 //芯片文件
-                DebugSimulator activeSimulator = CurrentDebugDevice.ActiviteSimsulator;
+                DebugSimulator activeSimulator = CurrentDebugDevice.ActiveSimulator;
                 if (activeSimulator.Config)//如果仿真固件配置成功，再更新rbf文件
                 {
                     IDEGlobal.DebugOutput(string.Format("Simulator need config,config ID:{0}", activeSimulator.ConfigID));

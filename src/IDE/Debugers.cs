@@ -34,8 +34,8 @@ namespace IDE
             DisassemblyDebuger.ProjectPath = DebugProject.ProjectPath;
             DisassemblyDebuger.MachCodes = MachCodes;
             DisassemblyDebuger.MaxRomSize = DebugProject.CurChip.UserRomSize;
-            DisassemblyDebuger.PCAddrL = DebugProject.CurChip.CurDebugerInfo.ActiviteSimsulator.PCL;
-            DisassemblyDebuger.PCAddrH = DebugProject.CurChip.CurDebugerInfo.ActiviteSimsulator.PCH;
+            DisassemblyDebuger.PCAddrL = DebugProject.CurChip.CurDebugerInfo.ActiveSimulator.PCL;
+            DisassemblyDebuger.PCAddrH = DebugProject.CurChip.CurDebugerInfo.ActiveSimulator.PCH;
             DisassemblyDebuger.CmdReset = Commands.CmdReset;
             DisassemblyDebuger.CmdRun = Commands.CmdRun;
             DisassemblyDebuger.CmdStep = Commands.CmdStep;

@@ -179,7 +179,7 @@ namespace IDE
                     if(inext < RollBackList.Count)
                     {
                         EditRollback.CurRollbackPoint = RollBackList[inext];
-                        this.ShowDocument(RollBackList[inext].FilePath).JumoTo(RollBackList[inext].Line, RollBackList[inext].Column);
+                        this.ShowDocument(RollBackList[inext].FilePath).JumpTo(RollBackList[inext].Line, RollBackList[inext].Column);
                         break;
                     }
                 }
@@ -204,7 +204,7 @@ namespace IDE
                     if (iprev >= 0)
                     {
                         EditRollback.CurRollbackPoint = RollBackList[iprev];
-                        this.ShowDocument(RollBackList[iprev].FilePath).JumoTo(RollBackList[iprev].Line, RollBackList[iprev].Column);
+                        this.ShowDocument(RollBackList[iprev].FilePath).JumpTo(RollBackList[iprev].Line, RollBackList[iprev].Column);
                         break;
                     }
                 }

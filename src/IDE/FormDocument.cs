@@ -357,7 +357,7 @@ namespace IDE
         /// <summary>
         /// 跳到指定的行列（行从1开始），并记下前进/后退点
         /// </summary>
-        public void JumoTo(int line, int col)
+        public void JumpTo(int line, int col)
         {
             // 前进/后退时跳到的就是当前点，不再记录
             EditRollback cur = EditRollback.CurRollbackPoint;

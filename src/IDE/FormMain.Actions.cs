@@ -568,7 +568,7 @@ namespace IDE
                 {
                     // After a chip change, the configuration words start from that chip's defaults
                     // before the user edits them.
-                    prj.ConfigValues = prj.CurChip.DefautlConfigWord;
+                    prj.ConfigValues = prj.CurChip.DefaultConfigWord;
                     DoSetCodeOption(prj);
                 }
             }

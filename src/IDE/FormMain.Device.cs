@@ -207,7 +207,7 @@ namespace IDE
         /// Saves the EEPROM contents held by the EEPROM form to a .bin file. Cancelling the dialog
         /// writes and says nothing.
         /// </summary>
-        public void DoExportEEPORMData()
+        public void DoExportEEPROMData()
         {
             try
             {

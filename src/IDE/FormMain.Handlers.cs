@@ -843,7 +843,7 @@ namespace IDE
                 FormDocument doc = DocFormManager.ShowDocument(filePath);
                 if (doc != null && line > 0)
                 {
-                    doc.JumoTo(line, 0);
+                    doc.JumpTo(line, 0);
                 }
             }
             catch (Exception ex)
@@ -1188,7 +1188,7 @@ namespace IDE
 
         private void exportEEPORMDataToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            DoExportEEPORMData();
+            DoExportEEPROMData();
         }
 
         private void eepromEraseToolStripMenuItem_Click(object sender, EventArgs e)

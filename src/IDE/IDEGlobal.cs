@@ -101,7 +101,7 @@ namespace IDE
         /// <summary>
         /// 所有字节的累加和
         /// </summary>
-        public static uint CalulateChksum(byte[] data)
+        public static uint CalculateChksum(byte[] data)
         {
             uint sum = 0;
             for (int i = 0; i < data.Length; i++)

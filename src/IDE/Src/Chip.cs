@@ -60,7 +60,7 @@ namespace IDE.Src
         /// <summary>
         /// 由各配置项的默认值组成的配置字(ConfigCountInChip个),再按config-word的or-value和and-value修正
         /// </summary>
-        public uint[] DefautlConfigWord
+        public uint[] DefaultConfigWord
         {
             get
             {
@@ -228,7 +228,7 @@ namespace IDE.Src
             }
 
             CurDebugerInfo = info;
-            CurDebugerInfo.ActiviteSimsulator = device.ActiviteSimsulator;
+            CurDebugerInfo.ActiveSimulator = device.ActiveSimulator;
 
             debuger.DebugerActuator.ReadDataCommandList = GetReadRamCommands();
             if (EEPROM != null && AppSettingsLoader.GetProperty("eeprom-enable").ToLower() == "true")

@@ -31,7 +31,7 @@ namespace IDE.Src
             get;
             set;
         }
-        public DebugSimulator ActiviteSimsulator
+        public DebugSimulator ActiveSimulator
         {
             get;
             set;

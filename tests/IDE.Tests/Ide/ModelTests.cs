@@ -199,7 +199,7 @@ namespace IDE.Tests.Ide
             Assert.Equal("STATUS C,DC,Z,PD,TO,RP0,RP1,IRP 7 3 3 True TRISA 133 1", J(st.Name, string.Join(",", st.Bits.Select(s => s.Name)), bit.Addr, bit.ReadAddr, bit.WriteAddr, bit.AddrVisable, tris.Name, tris.Addr, tris.Bank));
             ConfigWordItem fosc = c.ConfigItemList[0];
             Assert.Equal("FOSC 2 HS 4 RC振荡 振荡器选择 16378 1 3 13312", J(fosc.Name, fosc.Width, fosc.SelectedValueItem.Name, fosc.ConfigValueList.Count, fosc.ConfigValueList[3].Notice, fosc.Description,
-                c.DefautlConfigWord[0], c.CallInsts.Count, c.ReturnInsts.Count, c.ReturnInsts[1].Value));
+                c.DefaultConfigWord[0], c.CallInsts.Count, c.ReturnInsts.Count, c.ReturnInsts[1].Value));
             CompilerItemInfo item = c.CompilerInfoList[0].CompilerItemInfoList[0];
             Assert.Equal("c ccs $(CompilerPath)\\bin\\picc.exe compatible,debug,release True True True", J(item.Type, item.OutType, item.CommandPath, string.Join(",", c.CompilerInfoList[0].Mode),
                 c.GetCompiler("C", "Release", "ccs") != null, c.GetCompiler("c", "Debug", "lib") == null, c.GetDebugDevice(2, 2) == null));

@@ -140,7 +140,7 @@ namespace IDE.Src.GUIs
             prj.ProjectPath = Path.Combine(dir, name + Project.PRJ_EXT);
             prj.CurFileManager.DiskDirectory = dir;
             prj.OnChipChanged(ChipLoader.LoadChip(comboChip.SelectedItem.ToString()));
-            prj.ConfigValues = prj.CurChip.DefautlConfigWord;
+            prj.ConfigValues = prj.CurChip.DefaultConfigWord;
             prj.Configuration = Project.DEFAULT_CONFIG;
 
             string mainFile = Path.Combine(dir, radioAsm.Checked ? "main.asm" : "main.c");

@@ -302,7 +302,7 @@ namespace IDE.Src.GUIs.DockForms
                 FormDocument doc = Program.mainForm.DocFormManager.ShowDocument(loc.FilePath);
                 if (doc != null)
                 {
-                    doc.JumoTo(loc.Line, 0);
+                    doc.JumpTo(loc.Line, 0);
                 }
             }
             catch (Exception ex)
