@@ -668,7 +668,7 @@ namespace IDE.Src
                                                 {
                                                     // Only "true", in any case, makes the action ignore
                                                     // errors. Otherwise IgnoreErr keeps its default.
-                                                    ideAction.IgnoreErr = attr.Value.ToString().ToLower() == "true" ? true : false;
+                                                    ideAction.IgnoreErr = attr.Value.ToLower() == "true" ? true : false;
                                                 }
                                                 ideAction.Option = xi_n.InnerText;
                                                 compilerItem.ActionBeforeList.Add(ideAction);
@@ -688,7 +688,7 @@ namespace IDE.Src
                                                 attr = xi_n.Attributes["ignore-error"];
                                                 if (attr != null)
                                                 {
-                                                    ideAction.IgnoreErr = attr.Value.ToString().ToLower() == "true" ? true : false;
+                                                    ideAction.IgnoreErr = attr.Value.ToLower() == "true" ? true : false;
                                                 }
                                                 ideAction.Option = xi_n.InnerText;
                                                 compilerItem.ActionAfterList.Add(ideAction);
@@ -925,7 +925,7 @@ namespace IDE.Src
                                         attr = xi_n.Attributes["ignore-error"];
                                         if (attr != null)
                                         {
-                                            ideAction.IgnoreErr = attr.Value.ToString().ToLower() == "true" ? true : false;
+                                            ideAction.IgnoreErr = attr.Value.ToLower() == "true" ? true : false;
                                         }
                                         ideAction.Option = xi_n.InnerText;
                                         debugerInfo.ActionBeforeList.Add(ideAction);
@@ -945,7 +945,7 @@ namespace IDE.Src
                                         attr = xi_n.Attributes["ignore-error"];
                                         if (attr != null)
                                         {
-                                            ideAction.IgnoreErr = attr.Value.ToString().ToLower() == "true" ? true : false;
+                                            ideAction.IgnoreErr = attr.Value.ToLower() == "true" ? true : false;
                                         }
                                         ideAction.Option = xi_n.InnerText;
                                         debugerInfo.ActionAfterList.Add(ideAction);

@@ -24,7 +24,7 @@ namespace IDE.Src
         /// </summary>
         public string GetVersionString(string chipName, string type, string checkSum)
         {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + "update_config.xml";
+            string file_path = Application.StartupPath + "\\firmware\\" + "update_config.xml";
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
@@ -46,7 +46,7 @@ namespace IDE.Src
         /// </summary>
         public string GetVersionString(int id, string type, string checkSum)
         {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + "update_config.xml";
+            string file_path = Application.StartupPath + "\\firmware\\" + "update_config.xml";
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
@@ -63,7 +63,7 @@ namespace IDE.Src
         /// </summary>
         public string GetMinVersionString(string chipName, string type, string checkSum)
         {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + "update_config.xml";
+            string file_path = Application.StartupPath + "\\firmware\\" + "update_config.xml";
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
@@ -81,7 +81,7 @@ namespace IDE.Src
         /// </summary>
         public string GetMinVersionString(int id, string type, string checkSum)
         {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + "update_config.xml";
+            string file_path = Application.StartupPath + "\\firmware\\" + "update_config.xml";
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
@@ -100,7 +100,7 @@ namespace IDE.Src
         /// </summary>
         public string FindRbfVersionByChecksum(string chipName, string checkSum)
         {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + "update_config.xml";
+            string file_path = Application.StartupPath + "\\firmware\\" + "update_config.xml";
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
@@ -127,7 +127,7 @@ namespace IDE.Src
         /// </summary>
         public string FindRbfVersionByChecksum(int id, string checkSum)
         {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + "update_config.xml";
+            string file_path = Application.StartupPath + "\\firmware\\" + "update_config.xml";
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
@@ -150,7 +150,7 @@ namespace IDE.Src
         //通过名称获取地址
         public uint GetAddr(string chipName, string type)
         {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + "update_config.xml";
+            string file_path = Application.StartupPath + "\\firmware\\" + "update_config.xml";
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
@@ -170,7 +170,7 @@ namespace IDE.Src
         //通过ID获取地址
         public uint GetAddr(int id, string type)
         {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + "update_config.xml";
+            string file_path = Application.StartupPath + "\\firmware\\" + "update_config.xml";
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
@@ -185,7 +185,7 @@ namespace IDE.Src
         }
         //通过名称获取ID
         public uint GetID(string chipName, string type) {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + "update_config.xml";
+            string file_path = Application.StartupPath + "\\firmware\\" + "update_config.xml";
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
@@ -202,7 +202,7 @@ namespace IDE.Src
         //通过ID获取名称
         public string GetNameByID(int id, string type)
         {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + "update_config.xml";
+            string file_path = Application.StartupPath + "\\firmware\\" + "update_config.xml";
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
@@ -223,7 +223,7 @@ namespace IDE.Src
         /// </summary>
         public byte[] GetFirmwareCode(string filename)
         {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + filename;
+            string file_path = Application.StartupPath + "\\firmware\\" + filename;
             byte[] code = null;
             FileStream fs = new FileStream(file_path, FileMode.Open, FileAccess.Read);
             BinaryReader br = new BinaryReader(fs);
@@ -237,7 +237,7 @@ namespace IDE.Src
         //获取固件更新配置的所有名称
         public List<string> GetAllNames()
         {
-            string file_path = Application.StartupPath + "\\firmware\\".Trim() + "update_config.xml";
+            string file_path = Application.StartupPath + "\\firmware\\" + "update_config.xml";
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(file_path);
